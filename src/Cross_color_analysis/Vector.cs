@@ -3,18 +3,6 @@ using System;
 namespace CClouds
 {
     /// <summary>
-    /// A Particle with a position and time to live
-    /// </summary>
-    [Serializable]
-    public class Particle2
-    {
-        public float   XPos, YPos, ZPos;
-        public float fTTL;
-        public int fTTLStart;
-        public float fDuration;
-    }
-
-    /// <summary>
     /// Collection of Particles
     /// </summary>
     [Serializable]
