@@ -28,14 +28,7 @@ namespace Powertek.OpenGl
                 data[i] = data[i + 1] = data[i + 2] = 255;
             }
             Clear();
-            Gl.glGenTextures(1, out fTexture);
-            Gl.glBindTexture(Gl.GL_TEXTURE_2D, fTexture);
-            Gl.glTexParameteri(Gl.GL_TEXTURE_2D, Gl.GL_TEXTURE_MIN_FILTER, Gl.GL_LINEAR);
-            Gl.glTexParameteri(Gl.GL_TEXTURE_2D, Gl.GL_TEXTURE_MAG_FILTER, Gl.GL_LINEAR);
-            Gl.glTexParameteri(Gl.GL_TEXTURE_2D, Gl.GL_TEXTURE_WRAP_S, Gl.GL_CLAMP_TO_EDGE);
-            Gl.glTexParameteri(Gl.GL_TEXTURE_2D, Gl.GL_TEXTURE_WRAP_T, Gl.GL_CLAMP_TO_EDGE);
-            Gl.glTexImage2D(Gl.GL_TEXTURE_2D, 0, Gl.GL_RGBA8, bmp.Width, bmp.Height, 0, Gl.GL_BGRA, Gl.GL_UNSIGNED_BYTE, data);
-            Gl.glBindTexture(Gl.GL_TEXTURE_2D, 0);
+            fTexture = PtTexture2d.Upload(data, bmp.Width, bmp.Height, Gl.GL_CLAMP_TO_EDGE);
             bmp.Dispose();
             return true;
         }

@@ -26,14 +26,7 @@ namespace Powertek.OpenGl
                 Array.Copy(data, y * row, flipped, (bmp.Height - 1 - y) * row, row);
 
             Clear();
-            Gl.glGenTextures(1, out fTexture);
-            Gl.glBindTexture(Gl.GL_TEXTURE_2D, fTexture);
-            Gl.glTexParameteri(Gl.GL_TEXTURE_2D, Gl.GL_TEXTURE_MIN_FILTER, Gl.GL_LINEAR);
-            Gl.glTexParameteri(Gl.GL_TEXTURE_2D, Gl.GL_TEXTURE_MAG_FILTER, Gl.GL_LINEAR);
-            Gl.glTexParameteri(Gl.GL_TEXTURE_2D, Gl.GL_TEXTURE_WRAP_S, Gl.GL_REPEAT);
-            Gl.glTexParameteri(Gl.GL_TEXTURE_2D, Gl.GL_TEXTURE_WRAP_T, Gl.GL_REPEAT);
-            Gl.glTexImage2D(Gl.GL_TEXTURE_2D, 0, Gl.GL_RGBA8, bmp.Width, bmp.Height, 0, Gl.GL_BGRA, Gl.GL_UNSIGNED_BYTE, flipped);
-            Gl.glBindTexture(Gl.GL_TEXTURE_2D, 0);
+            fTexture = Upload(flipped, bmp.Width, bmp.Height, Gl.GL_REPEAT);
             bmp.Dispose();
             return true;
         }
@@ -48,6 +41,21 @@ namespace Powertek.OpenGl
             if (fTexture != 0)
                 Gl.glDeleteTextures(1, ref fTexture);
             fTexture = 0;
+        }
+
+        /// <summary>A new RGBA texture from B,G,R,A rows, with linear filters and the given wrap.</summary>
+        internal static int Upload(byte[] data, int width, int height, int wrap)
+        {
+            int texture;
+            Gl.glGenTextures(1, out texture);
+            Gl.glBindTexture(Gl.GL_TEXTURE_2D, texture);
+            Gl.glTexParameteri(Gl.GL_TEXTURE_2D, Gl.GL_TEXTURE_MIN_FILTER, Gl.GL_LINEAR);
+            Gl.glTexParameteri(Gl.GL_TEXTURE_2D, Gl.GL_TEXTURE_MAG_FILTER, Gl.GL_LINEAR);
+            Gl.glTexParameteri(Gl.GL_TEXTURE_2D, Gl.GL_TEXTURE_WRAP_S, wrap);
+            Gl.glTexParameteri(Gl.GL_TEXTURE_2D, Gl.GL_TEXTURE_WRAP_T, wrap);
+            Gl.glTexImage2D(Gl.GL_TEXTURE_2D, 0, Gl.GL_RGBA8, width, height, 0, Gl.GL_BGRA, Gl.GL_UNSIGNED_BYTE, data);
+            Gl.glBindTexture(Gl.GL_TEXTURE_2D, 0);
+            return texture;
         }
     }
 }
