@@ -1110,7 +1110,7 @@ namespace CClouds
 			Config.lastDir = Application.StartupPath;
 
 			//init BugTracker
-			PtBugTracker.Init(this, Application.StartupPath + "\\error.log", Config.appCaption);
+			PtBugTracker.Init(this, Path.Combine(Application.StartupPath, "error.log"), Config.appCaption);
 			Config.regIniRead();
 
 			Process.GetCurrentProcess().PriorityClass = ProcessPriorityClass.Normal;

@@ -40,6 +40,10 @@ namespace CClouds
             }
 
             Application.Idle += OnApplicationIdle;
+            System.Windows.Forms.Timer idleTimer = new System.Windows.Forms.Timer();
+            idleTimer.Interval = 1;
+            idleTimer.Tick += OnApplicationIdle;
+            idleTimer.Start();
             Application.Run(form);
         }
 
@@ -66,12 +70,15 @@ namespace CClouds
             }
         }
 
+        private static bool fIdleFrame;
+
         private static bool AppStillIdle
         {
             get
             {
-                NativeMethods.Message msg;
-                return !NativeMethods.PeekMessage(out msg, IntPtr.Zero, 0, 0, 0);
+                // one frame a call: on Mono the idle timer calls again while no input waits
+                fIdleFrame = !fIdleFrame;
+                return fIdleFrame;
             }
         }
     }

@@ -20,11 +20,11 @@ namespace CClouds
         #region dllimports
 
 
-        [DllImport("Kernel32.dll", EntryPoint = "QueryPerformanceCounter")]
-        private static extern bool QueryPerformanceCounter(out Int64 lpPerformanceCount);
+        private static bool QueryPerformanceCounter(out Int64 lpPerformanceCount)
+        { lpPerformanceCount = System.Diagnostics.Stopwatch.GetTimestamp(); return true; }
 
-        [DllImport("Kernel32.dll", EntryPoint = "QueryPerformanceFrequency")]
-        private static extern bool QueryPerformanceFrequency(out Int64 lpFrequency);
+        private static bool QueryPerformanceFrequency(out Int64 lpFrequency)
+        { lpFrequency = System.Diagnostics.Stopwatch.Frequency; return true; }
 
 
         #endregion
@@ -209,14 +209,14 @@ namespace CClouds
 
             // Font Init
             _currentFont = new Pt3dBitmapFont();
-            if (!_currentFont.Init(System.Windows.Forms.Application.StartupPath + @"\data\font.bmp"))
+            if (!_currentFont.Init(Path.Combine(System.Windows.Forms.Application.StartupPath, "data", "font.bmp")))
             {
                 return false;
             }
             // End Font Init
 
             _loadTexture = new PtTexture2d();
-            if (!_loadTexture.LoadFromFile(System.Windows.Forms.Application.StartupPath + @"\data\screen.jpg"))
+            if (!_loadTexture.LoadFromFile(Path.Combine(System.Windows.Forms.Application.StartupPath, "data", "screen.jpg")))
             {
                 return false;
             }
@@ -1374,7 +1374,7 @@ namespace CClouds
         /// <returns>true, success</returns>
         public static bool render()
         {
-            if (RenderProgress)
+            if (RenderProgress && Initialized)
             {
                 renderProgress(_percent, _message, _showCancel);
                 return true;
@@ -1412,7 +1412,7 @@ namespace CClouds
                 // Show the FBO Screen
                 RenderDataFBOs();
 
-                if (Config.imageStatisticMode != ImageStatisticMode.None)
+                if (Config.imageStatisticMode != ImageStatisticMode.Off)
                 {
                     RenderImageStat();
                 }

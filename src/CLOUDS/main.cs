@@ -571,7 +571,7 @@ namespace CClouds
 			this.Controls.Add(this.statusStrip1);
 			this.Controls.Add(this.menuStrip1);
 			this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
-			this.IsMdiContainer = true;
+			this.IsMdiContainer = false;
 			this.Name = "FormImg";
 			this.Text = "Image Viewer";
 			this.Load += new System.EventHandler(this.FormImg_Load);
@@ -624,7 +624,7 @@ namespace CClouds
 
 			Program.taoGlContext.MakeCurrent();
 			_shaderPostProcess = new PtShader();
-			if (!_shaderPostProcess.Create(Application.StartupPath + "\\shader\\", "postprocessing", false))
+			if (!_shaderPostProcess.Create(System.IO.Path.Combine(Application.StartupPath, "shader"), "postprocessing", false))
 			{
 				MessageBox.Show("Could not create shader: postprocessing");
 				return;

@@ -22,10 +22,10 @@ namespace CClouds
         public static string lastSaveBitmapDir = "";
         public static string lastSaveStatisticFile = "";
         public static string lastSaveCompareFile = "";
-        public static string currentColorSelectionFile = Application.StartupPath + "\\colors\\default_colors.txt";
-        public static string currentColorLoadingFile = Application.StartupPath + "\\colors\\default_colors.txt";
-        public static string lastColorEditFile = Application.StartupPath + "\\colors\\default_colors.txt";
-        public static string lastColorEditDir = Application.StartupPath + "\\colors\\";
+        public static string currentColorSelectionFile = Path.Combine(Application.StartupPath, "colors", "default_colors.txt");
+        public static string currentColorLoadingFile = Path.Combine(Application.StartupPath, "colors", "default_colors.txt");
+        public static string lastColorEditFile = Path.Combine(Application.StartupPath, "colors", "default_colors.txt");
+        public static string lastColorEditDir = Path.Combine(Application.StartupPath, "colors");
 
         public static ParticleDrawMode particleDrawMode = ParticleDrawMode.CUBE;
         public static int particleSize = 0;
@@ -115,6 +115,7 @@ namespace CClouds
                 
         public static int statisticGrayThreshold = 100;
         public static int compareGrayThreshold = 100;
+        public static float statisticVisibleThreshold = 0.0001f;
         public static bool  statisticLessCounts         = true;
         public static bool  compareLessCounts           = true;
 
@@ -154,6 +155,9 @@ namespace CClouds
 
         public static RenderMode            renderMode = RenderMode.VBO;
         public static InterpolationMode     imageInterpolation = InterpolationMode.NearestNeighbor;
+        public static CompositingQuality    compositingQuality = CompositingQuality.HighQuality;
+        public static SmoothingMode         smoothingMode = SmoothingMode.HighQuality;
+        public static PixelOffsetMode       pixelOffsetMode = PixelOffsetMode.HighQuality;
 
         public static void regIniRead()
         {

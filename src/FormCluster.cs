@@ -1,0 +1,55 @@
+using System;
+using System.Drawing;
+using System.Windows.Forms;
+
+namespace CClouds
+{
+    /// <summary>
+    /// The window of the RGB cluster analysis of the loaded colours.
+    /// </summary>
+    public class FormCluster : System.Windows.Forms.Form
+    {
+        private System.ComponentModel.IContainer components = null;
+
+        private FormMaster fFormMaster;
+        public bool canClose;
+
+        public FormCluster(FormMaster master)
+        {
+            InitializeComponent();
+            fFormMaster = master;
+        }
+
+        /// <summary>
+        /// Clean up any resources being used.
+        /// </summary>
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing && (components != null))
+            {
+                components.Dispose();
+            }
+            base.Dispose(disposing);
+        }
+
+        #region Windows Form Designer generated code
+        private void InitializeComponent()
+        {
+            this.SuspendLayout();
+            //
+            // FormCluster
+            //
+            this.AutoScaleDimensions = new SizeF(6F, 13F);
+            this.AutoScaleMode = AutoScaleMode.Font;
+            this.ClientSize = new Size(300, 200);
+            this.FormBorderStyle = FormBorderStyle.FixedToolWindow;
+            this.MaximizeBox = false;
+            this.MinimizeBox = false;
+            this.Name = "FormCluster";
+            this.StartPosition = FormStartPosition.Manual;
+            this.Text = "  Cluster Analysis (RGB)";
+            this.ResumeLayout(false);
+        }
+        #endregion
+    }
+}
