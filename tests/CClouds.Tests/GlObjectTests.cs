@@ -21,7 +21,8 @@ namespace CClouds.Tests
         [Fact]
         public void FboStackGivesBackThePushedImages()
         {
-            GlContext.MakeCurrent();
+            App.Do(() =>
+            {
             FBOStack stack = new FBOStack(20);
             PtFBO a = Image(10, 20, 30), b = Image(40, 50, 60);
             stack.Push(a);
@@ -40,12 +41,14 @@ namespace CClouds.Tests
             Assert.Equal(3, copy.Width);
             Assert.Equal(2, copy.Height);
             stack.Clear();
+            });
         }
 
         [Fact]
         public void ParticleSetCloneKeepsParticlesAndBuffers()
         {
-            GlContext.MakeCurrent();
+            App.Do(() =>
+            {
             ParticleSet ps = new ParticleSet(1);
             ps.particles = new[] { new Particle2(), new Particle2() };
             ps.particles[1].init(200, 100, 50);
@@ -68,6 +71,7 @@ namespace CClouds.Tests
             Assert.NotEqual(0, original);
             Assert.Equal(original, copied);
             ps.fVBO.Release();
+            });
         }
     }
 }
