@@ -42,7 +42,7 @@ namespace CClouds
             Application.Idle += OnApplicationIdle;
             System.Windows.Forms.Timer idleTimer = new System.Windows.Forms.Timer();
             idleTimer.Interval = 1;
-            idleTimer.Tick += OnApplicationIdle;
+            idleTimer.Tick += delegate { };   // wakes the loop, so that Idle comes again
             idleTimer.Start();
             Application.Run(form);
         }

@@ -51,7 +51,9 @@ namespace CClouds.Tests
                 fForm = (FormMaster)form.GetValue(null);
             }
             Assert.True(RenderEngine.Initialized);
-            WaitFor(() => Form.Visible);
+            // wait for the end of FormMaster_Load: the window is mapped when Shown writes the version
+            ToolStripItem status = ((StatusStrip)fForm.Controls["statusStrip1"]).Items[0];
+            WaitFor(() => status.Text.StartsWith("CClouds V"));
         }
 
         public static void Do(Action action)
@@ -64,13 +66,14 @@ namespace CClouds.Tests
             return (T)Form.Invoke(func);
         }
 
-        /// <summary>Waits until the condition, read on the UI thread, holds.</summary>
+        /// <summary>Waits until the condition holds; it reads fields of the running program from the test thread.</summary>
         public static void WaitFor(Func<bool> condition, int seconds = 60)
         {
             DateTime end = DateTime.Now.AddSeconds(seconds);
-            while (!Get(condition))
+            while (!condition())
             {
-                Assert.True(DateTime.Now < end, "timed out");
+                if (DateTime.Now > end)
+                    Assert.Fail("timed out " + Get(() => fForm.appState + " " + typeof(RenderEngine).GetField("_message", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null)));
                 Thread.Sleep(50);
             }
         }
@@ -89,6 +92,81 @@ namespace CClouds.Tests
                 }
                 item.PerformClick();
             });
+        }
+
+        /// <summary>Writes a PNG image whose pixel (x, y) is colour(x, y).</summary>
+        public static string ImageFile(string name, int width, int height, Func<int, int, Color> colour)
+        {
+            string file = Path.Combine(Path.GetTempPath(), name);
+            using (Bitmap bmp = new Bitmap(width, height))
+            {
+                for (int y = 0; y < height; y++)
+                    for (int x = 0; x < width; x++)
+                        bmp.SetPixel(x, y, colour(x, y));
+                bmp.Save(file, System.Drawing.Imaging.ImageFormat.Png);
+            }
+            return file;
+        }
+
+        /// <summary>Opens a file as Recent Files does, lets the test set the load options, and loads it.</summary>
+        public static void Load(string file, Action options = null)
+        {
+            Do(() =>
+            {
+                Config.lastFile = file;
+                typeof(FormMaster).GetMethod("AddRecentFile", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(fForm, null);
+            });
+            Click("File", "Recent Files", Path.GetFileName(file));
+            Do(() =>
+            {
+                Assert.True(fForm.loadWin.Visible);
+                Config.limitImageSize = false;
+                Config.colorProcessing = 0;
+                Config.removeIdenticalColors = true;
+                if (options != null) options();
+                fForm.loadWin.init();
+                Press(fForm.loadWin, "button_load");
+            });
+            WaitFor(() => fForm.appState == AppState.FileLoadedAndProcessed || fForm.appState == AppState.Default);
+            Assert.Equal(AppState.FileLoadedAndProcessed, Get(() => fForm.appState));
+        }
+
+        /// <summary>Clicks a window's button, given by its name.</summary>
+        public static void Press(Control window, string name)
+        {
+            ((Button)window.Controls.Find(name, true)[0]).PerformClick();
+        }
+
+        /// <summary>The visible colours of the master cloud as "r,g,b", in particle order.</summary>
+        public static string[] Colors()
+        {
+            return Get(() => ParticleEngine2.ps1.particles.Where(p => p.Visible).Select(p => p.R + "," + p.G + "," + p.B).ToArray());
+        }
+
+        /// <summary>Runs an action that shows a message box, closes the box, and gives back its text.</summary>
+        public static string Message(Action action)
+        {
+            IAsyncResult call = Form.BeginInvoke(action);
+            for (int i = 0; i < 200; i++)
+            {
+                Thread.Sleep(50);
+                string text = Get(() =>
+                {
+                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name.Contains("MessageBox"));
+                    if (box == null) return null;
+                    string message = box.Text + "|" + string.Join("|", box.Controls.Cast<Control>().Select(c => c.Text));
+                    foreach (FieldInfo f in box.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)) message += "|" + f.Name + "=" + f.GetValue(box);
+                    box.Close();
+                    return message;
+                });
+                if (text != null)
+                {
+                    Form.EndInvoke(call);
+                    return text;
+                }
+            }
+            Assert.Fail("no message box");
+            return null;
         }
 
         /// <summary>The main window's 3D view after a fresh frame.</summary>

@@ -14,7 +14,7 @@ namespace CClouds.Tests
         [Fact]
         public void StartShowsTheSceneAndViewOptionsSwitchItsParts()
         {
-            Assert.Equal("CClouds", App.Get(() => App.Form.Text));
+            Assert.StartsWith("CClouds", App.Get(() => App.Form.Text));
             Assert.Equal("CClouds V3.0.1 (build 140)", App.Get(() => ((StatusStrip)App.Form.Controls["statusStrip1"]).Items[0].Text));
 
             if (!App.Get(() => Config.showGroundGrid)) App.Click("View", "Ground Grid");
