@@ -1665,6 +1665,7 @@ namespace CClouds
 			{
 				;
 			}
+			RenderEngine.renderSelection();
 			if(!RenderEngine.render())
 			{
 				//Wenn das Rendern misslingt, Fehlersituation kontrolliert beenden
@@ -2032,7 +2033,7 @@ namespace CClouds
                         W = 3 * i;
                         j = this.fIdentIdices[W] / 3;
                         p = 4 * i;
-                        if (!ps.particles[j].Visible && rgbBytes[p] == fCompressedPixels.pixels[fIdentIdices[W]] && rgbBytes[p + 1] == fCompressedPixels.pixels[fIdentIdices[W + 1]] && rgbBytes[p + 2] == fCompressedPixels.pixels[fIdentIdices[W + 2]])
+                        if (!ps.particles[j].Visible && fNonCompressedPixels.pixels[W] == fCompressedPixels.pixels[fIdentIdices[W]] && fNonCompressedPixels.pixels[W + 1] == fCompressedPixels.pixels[fIdentIdices[W + 1]] && fNonCompressedPixels.pixels[W + 2] == fCompressedPixels.pixels[fIdentIdices[W + 2]])
                         {
                             rgbBytes[p] = (rgbBytes[p + 1] = (rgbBytes[p + 2] = (byte) 0));
                         }
@@ -2053,7 +2054,7 @@ namespace CClouds
                         W = 3 * a;
                         j = this.fIdentIdices[W] / 3;
                         p = 4 * a;
-                        if (!ps.particles[j].Visible && rgbBytes[W] == fCompressedPixels.pixels[fIdentIdices[W]] && rgbBytes[W + 1] == fCompressedPixels.pixels[fIdentIdices[W + 1]] && rgbBytes[W + 2] == fCompressedPixels.pixels[fIdentIdices[W + 2]])
+                        if (!ps.particles[j].Visible && fNonCompressedPixels.pixels[W] == fCompressedPixels.pixels[fIdentIdices[W]] && fNonCompressedPixels.pixels[W + 1] == fCompressedPixels.pixels[fIdentIdices[W + 1]] && fNonCompressedPixels.pixels[W + 2] == fCompressedPixels.pixels[fIdentIdices[W + 2]])
                         {
                             rgbBytes[p] = (rgbBytes[p + 1] = (rgbBytes[p + 2] = (byte) 0));
                         }
@@ -2074,7 +2075,7 @@ namespace CClouds
                 {
                     W = 3 * o;
                     p = 4 * o;
-                    if (!ps.particles[o].Visible && ps.particles[o].R == rgbBytes[W + 2] && ps.particles[o].G == rgbBytes[W + 1] && ps.particles[o].B == rgbBytes[W])
+                    if (!ps.particles[o].Visible && ps.particles[o].R == fNonCompressedPixels.pixels[W + 2] && ps.particles[o].G == fNonCompressedPixels.pixels[W + 1] && ps.particles[o].B == fNonCompressedPixels.pixels[W])
                     {
                         rgbBytes[p] = (rgbBytes[p + 1] = (rgbBytes[p + 2] = (byte) 0));
                     }
@@ -2094,7 +2095,7 @@ namespace CClouds
                 {
                     W = 3 * j;
                     p = 4 * j;
-                    if (!ps.particles[j].Visible && ps.particles[j].R == rgbBytes[W + 2] && ps.particles[j].G == rgbBytes[W + 1] && ps.particles[j].B == rgbBytes[W])
+                    if (!ps.particles[j].Visible && ps.particles[j].R == fNonCompressedPixels.pixels[W + 2] && ps.particles[j].G == fNonCompressedPixels.pixels[W + 1] && ps.particles[j].B == fNonCompressedPixels.pixels[W])
                     {
                         rgbBytes[p] = (rgbBytes[p + 1] = (rgbBytes[p + 2] = (byte) 0));
                     }

@@ -1,7 +1,9 @@
 // Stands in for the maker's Powertek library, which can't be had: written from its callers.
 // An OpenGL context on a control's X window through GLX, on Mono's own X display.
 using System;
+using System.Drawing;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Tao.Platform.X11;
 
@@ -12,6 +14,7 @@ namespace Powertek.OpenGl
         private IntPtr fDisplay = IntPtr.Zero;
         private IntPtr fWindow = IntPtr.Zero;
         private IntPtr fContext = IntPtr.Zero;
+        private Control fControl;
 
         /// <summary>A double-buffered RGBA compatibility context with a depth buffer, made current.</summary>
         public bool CreateContext(Control control)
@@ -33,9 +36,25 @@ namespace Powertek.OpenGl
 
         public void SwapBuffers()
         {
-            if (fContext != IntPtr.Zero)
-                Glx.glXSwapBuffers(fDisplay, fWindow);
+            if (fContext == IntPtr.Zero)
+                return;
+            Glx.glXSwapBuffers(fDisplay, fWindow);
+            // Mono sizes a form's client window like the whole form; the drawable must keep the
+            // client size, or the program's viewport and mouse picking miss the visible area.
+            IntPtr root;
+            int x, y, border, depth, width, height;
+            Size client = fControl.ClientSize;
+            if (fControl is Form && XGetGeometry(fDisplay, fWindow, out root, out x, out y, out width, out height, out border, out depth) != 0
+                && (width != client.Width || height != client.Height) && client.Width > 0 && client.Height > 0)
+                XResizeWindow(fDisplay, fWindow, client.Width, client.Height);
         }
+
+        [DllImport("libX11.so.6")]
+        private static extern int XGetGeometry(IntPtr display, IntPtr drawable, out IntPtr root, out int x, out int y,
+            out int width, out int height, out int border, out int depth);
+
+        [DllImport("libX11.so.6")]
+        private static extern int XResizeWindow(IntPtr display, IntPtr window, int width, int height);
 
         public void ReleaseContext()
         {
@@ -55,6 +74,7 @@ namespace Powertek.OpenGl
                 if (xplat == null)
                     return false;
                 BindingFlags flags = BindingFlags.Static | BindingFlags.NonPublic | BindingFlags.Public;
+                fControl = control;
                 fWindow = control.Handle;
                 fDisplay = (IntPtr)xplat.GetField("DisplayHandle", flags).GetValue(null);
                 int screen = (int)xplat.GetField("ScreenNo", flags).GetValue(null);
