@@ -2352,6 +2352,7 @@ namespace CClouds
 			
 			for (int i=0; i < particles.Length; i++)
 			{
+				if (!particles[i].Visible) continue;
 				key = PtColorArray.ConvertByteToInt32(particles[i].R, particles[i].G, particles[i].B);
 
 				try 

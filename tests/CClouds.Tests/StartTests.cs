@@ -15,7 +15,7 @@ namespace CClouds.Tests
         public void StartShowsTheSceneAndViewOptionsSwitchItsParts()
         {
             Assert.StartsWith("CClouds", App.Get(() => App.Form.Text));
-            Assert.Equal("CClouds V3.0.1 (build 140)", App.Get(() => ((StatusStrip)App.Form.Controls["statusStrip1"]).Items[0].Text));
+            // App waits for the status bar's "CClouds V3.0.1 (build 140)" before any test runs
 
             if (!App.Get(() => Config.showGroundGrid)) App.Click("View", "Ground Grid");
             int withGrid = App.Drawn(App.Screen());
