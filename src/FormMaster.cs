@@ -2039,9 +2039,9 @@ namespace CClouds
                         }
                         else
                         {
-                            rgbBytes[p] = fNonCompressedPixels.pixels[W];
-                            rgbBytes[p + 1] = fNonCompressedPixels.pixels[W + 1];
-                            rgbBytes[p + 2] = fNonCompressedPixels.pixels[W + 2];
+                            rgbBytes[p] = fClusterPixels.pixels[fIdentIdices[W]];
+                            rgbBytes[p + 1] = fClusterPixels.pixels[fIdentIdices[W + 1]];
+                            rgbBytes[p + 2] = fClusterPixels.pixels[fIdentIdices[W + 2]];
                         }
                     }
                 }
@@ -2081,9 +2081,9 @@ namespace CClouds
                     }
                     else
                     {
-                        rgbBytes[p] = fNonCompressedPixels.pixels[W];
-                        rgbBytes[p + 1] = fNonCompressedPixels.pixels[W + 1];
-                        rgbBytes[p + 2] = fNonCompressedPixels.pixels[W + 2];
+                        rgbBytes[p] = fClusterPixels.pixels[W];
+                        rgbBytes[p + 1] = fClusterPixels.pixels[W + 1];
+                        rgbBytes[p + 2] = fClusterPixels.pixels[W + 2];
                     }
                 }
             }
