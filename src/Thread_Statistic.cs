@@ -143,9 +143,9 @@ namespace CClouds
                 // Erstelle Image List
                 m_formStatistik.Invoke( _delegateThrdInfo, new object[] { " Images..." } );
                 ImageList imageList = m_formStatistik.getImageList();
-                Image img = new Bitmap( 16, 16, PixelFormat.Format32bppRgb );
                 for ( int i = 0; i < colors.Count; i++ )
                 {
+                    Image img = new Bitmap( 16, 16, PixelFormat.Format32bppRgb );
                     Graphics g = Graphics.FromImage( img );
                     g.Clear( Color.Black );
                     g.FillRectangle( new SolidBrush( Color.FromArgb(

@@ -270,12 +270,12 @@ namespace CClouds
                 shell_sort(ref list);
 
                 m_formCompare.Invoke(_delegateThrdInfo, new object[] {" Images..."});
-                System.Drawing.Image First_ColorLayover = new System.Drawing.Bitmap(16, 16, System.Drawing.Imaging.PixelFormat.Format32bppRgb);
                 ImageList            imageList          = m_formCompare.getImageList();
 
                 // Create a Color Layover Image Bitmap to each List Entry ....
                 for (int ii = 0; ii < list.Count; ii++)
                 {
+                    System.Drawing.Image First_ColorLayover = new System.Drawing.Bitmap(16, 16, System.Drawing.Imaging.PixelFormat.Format32bppRgb);
                     CCEntry cce = (CCEntry)list[ii];
                     System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(First_ColorLayover);
                     g.Clear(System.Drawing.Color.Black);

@@ -125,6 +125,7 @@ namespace CClouds.Tests
                 Assert.Equal(new Rectangle(33, 44, 555, 366), form.Bounds);
                 Config.colorSpace = space;
                 Config.bgColorR = bg;
+                Config.windowStatistic.SetDefaults(20, 20, 850, 520, true, false);
                 Config.regIniSave();
             });
         }
