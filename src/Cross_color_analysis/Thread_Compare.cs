@@ -370,7 +370,7 @@ namespace CClouds
             for (int i = 0; i < pixels.Length; i = i + 3)
             {
                 float average = (pixels[i + 2] + pixels[i + 1] + pixels[i]) / 3f;
-                if (average >= Config.statisticGrayThreshold)
+                if (average >= Config.compareGrayThreshold)
                 {
                     color = PtColorArray.ConvertByteToInt32(ref pixels[i + 2], ref pixels[i + 1], ref pixels[i]);
                     try

@@ -87,7 +87,8 @@ namespace CClouds.Tests
                 ToolStripMenuItem item = null;
                 foreach (string text in path)
                 {
-                    item = items.OfType<ToolStripMenuItem>().First(i => i.Text == text);
+                    item = items.OfType<ToolStripMenuItem>().First(i => i.Text.Equals(text, StringComparison.OrdinalIgnoreCase)
+                        || i.Text.StartsWith(text + " [", StringComparison.OrdinalIgnoreCase));
                     items = item.DropDownItems;
                 }
                 item.PerformClick();
