@@ -144,8 +144,8 @@ namespace CClouds.Tests
             return Get(() => ParticleEngine2.ps1.particles.Where(p => p.Visible).Select(p => p.R + "," + p.G + "," + p.B).ToArray());
         }
 
-        /// <summary>Runs an action that shows a message box, closes the box, and gives back its text.</summary>
-        public static string Message(Action action)
+        /// <summary>Runs an action that shows a modal window (a message box unless named), closes it, and gives back its texts.</summary>
+        public static string Message(Action action, string window = "MessageBox")
         {
             IAsyncResult call = Form.BeginInvoke(action);
             for (int i = 0; i < 200; i++)
@@ -153,7 +153,7 @@ namespace CClouds.Tests
                 Thread.Sleep(50);
                 string text = Get(() =>
                 {
-                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name.Contains("MessageBox"));
+                    Form box = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name.Contains(window));
                     if (box == null) return null;
                     string message = box.Text + "|" + string.Join("|", box.Controls.Cast<Control>().Select(c => c.Text));
                     foreach (FieldInfo f in box.GetType().GetFields(BindingFlags.Instance | BindingFlags.NonPublic)) message += "|" + f.Name + "=" + f.GetValue(box);
