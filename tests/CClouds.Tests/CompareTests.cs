@@ -21,9 +21,9 @@ namespace CClouds.Tests
                 ((ComboBox)win.Controls.Find("comboBox_mode", true)[0]).SelectedIndex = mode;
                 ((ComboBox)win.Controls.Find("comboBox_limit", true)[0]).SelectedIndex = 0;
                 ((NumericUpDown)win.Controls.Find("numericUpDown_gray", true)[0]).Value = 0;
-                App.Press(win, "button_compare");
+                App.Press(win, "button_start");
             });
-            Button compare = (Button)win.Controls.Find("button_compare", true)[0];
+            Button compare = (Button)win.Controls.Find("button_start", true)[0];
             App.WaitFor(() => compare.Enabled);
             return App.Get(() => ((ListView)win.Controls.Find("listView1", true)[0]).Items.Cast<ListViewItem>()
                 .Select(i => i.SubItems[1].Text).OrderBy(c => c).ToArray());

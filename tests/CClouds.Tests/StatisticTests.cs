@@ -24,9 +24,9 @@ namespace CClouds.Tests
                 ((NumericUpDown)win.Controls.Find("numericUpDown_gray", true)[0]).Value = gray;
                 ((CheckBox)win.Controls.Find("checkBox_lessCounts", true)[0]).Checked = lessCounts;
                 ((NumericUpDown)win.Controls.Find("numericUpDown_visible", true)[0]).Value = visiblePercent;
-                App.Press(win, "button_calculate");
+                App.Press(win, "button_start");
             });
-            Button calculate = (Button)win.Controls.Find("button_calculate", true)[0];
+            Button calculate = (Button)win.Controls.Find("button_start", true)[0];
             App.WaitFor(() => calculate.Enabled);
             return App.Get(() => ((ListView)win.Controls.Find("listView1", true)[0]).Items.Cast<ListViewItem>()
                 .Select(i => i.SubItems[1].Text + " " + i.SubItems[2].Text).ToArray());
@@ -55,7 +55,7 @@ namespace CClouds.Tests
 
             App.Click("Edit", "Clear All");
             Assert.Equal(0, App.Get(() => ((ListView)App.Form.statistikWin.Controls.Find("listView1", true)[0]).Items.Count));
-            Assert.False(App.Get(() => ((Button)App.Form.statistikWin.Controls.Find("button_calculate", true)[0]).Enabled));
+            Assert.False(App.Get(() => ((Button)App.Form.statistikWin.Controls.Find("button_start", true)[0]).Enabled));
             App.Click("View", "Image Statistic");
         }
     }
