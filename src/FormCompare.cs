@@ -42,9 +42,8 @@ namespace CClouds
             //
             this.comboBox_mode.DropDownStyle = ComboBoxStyle.DropDownList;
             this.comboBox_mode.Items.AddRange(new object[] { "Equal", "Different", "Sum (A and B)", "A but not in B", "B but not in A" });
-            this.comboBox_mode.Location = new Point(470, 8);
             this.comboBox_mode.Name = "comboBox_mode";
-            this.comboBox_mode.Size = new Size(110, 21);
+            this.comboBox_mode.Size = new Size(130, 21);
             //
             // panel_images
             //
@@ -82,9 +81,9 @@ namespace CClouds
             this.label_image2.Name = "label_image2";
             this.label_image2.Size = new Size(250, 21);
             this.panel_options.Controls.Add(this.comboBox_mode);
-            this.checkBox_lessCounts.Size = new Size(105, 21);
-            this.checkBox_lessCounts.Text = "Ignore Rare";
-            this.checkBox_equalHeight.Location = new Point(600, 8);
+            this.checkBox_lessCounts.Text = "Ignore Rare Colors";
+            this.comboBox_mode.Location = new Point(this.checkBox_lessCounts.Right + 4, this.comboBox_limit.Top);
+            this.checkBox_equalHeight.Left = this.comboBox_mode.Right + 8;
             this.button_start.Text = "Compare";
             //
             // FormCompare

@@ -31,7 +31,7 @@ namespace CClouds
             //
             this.numericUpDown_visible.DecimalPlaces = 2;
             this.numericUpDown_visible.Increment = new decimal(1, 0, 0, false, 2);
-            this.numericUpDown_visible.Location = new Point(512, 8);
+            this.numericUpDown_visible.Location = new Point(this.checkBox_lessCounts.Right + 2, this.numericUpDown_gray.Top);
             this.numericUpDown_visible.Name = "numericUpDown_visible";
             this.numericUpDown_visible.Size = new Size(60, 20);
             this.panel_options.Controls.Add(this.numericUpDown_visible);
