@@ -48,7 +48,7 @@ namespace CClouds.Tests
         {
             string file = Path.Combine(Path.GetTempPath(), "cclouds_edit.txt");
             File.WriteAllLines(file, new[] { "Red,255,0,0", "Green,0,128,0", "Blue,0,0,255", "Black,0,0,0" });
-            App.Click("Edit", "Color Editor");
+            if (!App.Get(() => App.Form.colorEditWin.Visible)) App.Click("Edit", "Color Editor");
             FormColorEdit editor = App.Get(() => App.Form.colorEditWin);
             ListView list = App.Get(() => Find<ListView>(editor, "listView1"));
             App.Do(() =>

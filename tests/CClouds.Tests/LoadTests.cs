@@ -156,7 +156,7 @@ namespace CClouds.Tests
         public void ColorModificationSetBakesIntoTheCloud()
         {
             App.Load(FourBlocks());
-            App.Click("View", "Image Viewer");
+            if (!App.Get(() => App.Form.imgWin.Visible)) App.Click("View", "Image Viewer");
             App.Do(() =>
             {
                 Config.colorModBrightness = 0.5f + 64 / 512f;   // +64

@@ -25,6 +25,7 @@ namespace CClouds.Tests
         /// <summary>Moves the mouse over the particle of a colour, as the user sees it, and renders a frame.</summary>
         private static Point HoverOver(Color colour)
         {
+            App.Click("Camera", "Rotation", "Off");
             App.Click("Engine", "Color Space", "RGB Cube");
             App.Click("Engine", "ParticleSize", "25 Units");
             App.Do(() => { Config.showAxis = false; RenderEngine.ShowFBOLeft = false; });
