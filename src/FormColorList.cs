@@ -38,7 +38,6 @@ namespace CClouds
         protected CCEntry[] fData;
         protected long fMaxCount;
         protected AppState fState;
-        protected bool fRunning;
 
         protected FormMaster fFormMaster;
         public bool canClose;
@@ -253,7 +252,6 @@ namespace CClouds
         {
             showResult(null, 0);
             listView1.SmallImageList = null;
-            fRunning = true;
             button_start.Enabled = false;
             button_cancel.Enabled = true;
         }
@@ -292,7 +290,6 @@ namespace CClouds
 
         protected void OnFinished(ArrayList list, long maxCount)
         {
-            fRunning = false;
             showResult((CCEntry[])list.ToArray(typeof(CCEntry)), maxCount);
             label_info.Text = " " + list.Count + " Colors";
             onThreadEnd();
@@ -300,7 +297,6 @@ namespace CClouds
 
         protected void OnAbort()
         {
-            fRunning = false;
             showResult(null, 0);
             label_info.Text = " Aborted";
             onThreadEnd();

@@ -113,7 +113,7 @@ namespace CClouds
                 label_image1.Text = "";
                 label_image2.Text = "";
             }
-            button_start.Enabled = state == AppState.FileLoadedAndProcessed && !fRunning &&
+            button_start.Enabled = state == AppState.FileLoadedAndProcessed && fThread == null &&
                 fFormMaster.compare1_bitmapStack_ViewBmp.GetCurrentIndex() == 0 && fFormMaster.compare2_bitmapStack_ViewBmp.GetCurrentIndex() == 0;
         }
 

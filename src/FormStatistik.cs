@@ -57,7 +57,7 @@ namespace CClouds
             fState = state;
             if (state == AppState.Default)
                 showResult(null, 0);
-            button_start.Enabled = state == AppState.FileLoadedAndProcessed && !fRunning;
+            button_start.Enabled = state == AppState.FileLoadedAndProcessed && fThread == null;
         }
 
         private void FormStatistik_VisibleChanged(object sender, EventArgs e)
@@ -73,7 +73,7 @@ namespace CClouds
 
         protected override void button_start_Click(object sender, EventArgs e)
         {
-            if (fState != AppState.FileLoadedAndProcessed || fRunning)
+            if (fState != AppState.FileLoadedAndProcessed || fThread != null)
                 return;
             Config.limitColorsIndexStatistik = comboBox_limit.SelectedIndex;
             Config.statisticGrayThreshold = (int)numericUpDown_gray.Value;
