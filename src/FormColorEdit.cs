@@ -320,6 +320,11 @@ namespace CClouds
             listView1.Items.Clear();
             imageList1.Images.Clear();
             ColorEntries.showColorsInListView(ref fColors, ref listView1, ref imageList1);
+            showFileName();
+        }
+
+        private void showFileName()
+        {
             label_file.Text = (fLoadState == LoadState.NEW ? "(new file)" : fFile) + (fChanged ? " *" : "");
         }
 
@@ -328,7 +333,20 @@ namespace CClouds
             fChanged = true;
             if (fLoadState == LoadState.EMPTY)
                 fLoadState = LoadState.NEW;
-            label_file.Text = (fLoadState == LoadState.NEW ? "(new file)" : fFile) + " *";
+            showFileName();
+        }
+
+        /// <summary>
+        /// The list now stands in this file as it is, and the editor remembers it.
+        /// </summary>
+        private void setFile(string fileName)
+        {
+            fFile = fileName;
+            fChanged = false;
+            fLoadState = LoadState.LOADED;
+            Config.lastColorEditFile = fileName;
+            Config.lastColorEditDir = Path.GetDirectoryName(fileName);
+            showFileName();
         }
 
         private void button_new_Click(object sender, EventArgs e)
@@ -361,11 +379,7 @@ namespace CClouds
             if (!ColorEntries.loadfromFile(fileName, ref colors))
                 return;
             fColors = colors;
-            fFile = fileName;
-            fChanged = false;
-            fLoadState = LoadState.LOADED;
-            Config.lastColorEditFile = fileName;
-            Config.lastColorEditDir = Path.GetDirectoryName(fileName);
+            setFile(fileName);
             showFile();
         }
 
@@ -395,12 +409,7 @@ namespace CClouds
                 MessageBox.Show("Could not save the color file!", "  Color Editor", MessageBoxButtons.OK, MessageBoxIcon.Warning);
                 return false;
             }
-            fFile = fileName;
-            fChanged = false;
-            fLoadState = LoadState.LOADED;
-            Config.lastColorEditFile = fileName;
-            Config.lastColorEditDir = Path.GetDirectoryName(fileName);
-            label_file.Text = fFile;
+            setFile(fileName);
             if (fileName == Config.currentColorSelectionFile)
                 ColorEntries.loadfromFile(fileName, out RenderEngine.selectionColorArray);
             if (fileName == Config.currentColorLoadingFile)
