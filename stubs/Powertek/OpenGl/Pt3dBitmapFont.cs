@@ -51,7 +51,7 @@ namespace Powertek.OpenGl
             Begin();
             Gl.glTranslatef(x, y, 0);
             Gl.glScalef(size, size, 1);
-            Draw(text, set, Advance2d, -GlyphHeight2d, 0, GlyphHeight2d);
+            Draw(text, set, Advance2d, 0, GlyphHeight2d);
             End();
         }
 
@@ -85,7 +85,7 @@ namespace Powertek.OpenGl
             float h = GlyphHeight3d * size, advance = h * Advance2d / GlyphHeight2d;
             if (centered)
                 Gl.glTranslatef(-advance * text.Length / 2f, -h / 2f, 0);
-            Draw(text, set, advance, h, h, 0);
+            Draw(text, set, advance, h, 0);
             End();
         }
 
@@ -112,11 +112,11 @@ namespace Powertek.OpenGl
             Gl.glPopAttrib();
         }
 
-        /// <summary>One quad a character; the glyph's top edge at yTop and its bottom at yBottom.</summary>
-        private static void Draw(string text, int set, float advance, float glyphHeight, float yTop, float yBottom)
+        /// <summary>One square quad a character; the glyph's top edge at yTop and its bottom at yBottom.</summary>
+        private static void Draw(string text, int set, float advance, float yTop, float yBottom)
         {
             const float cell = 1f / 16f;
-            float w = Math.Abs(glyphHeight);
+            float w = Math.Abs(yBottom - yTop);
             Gl.glBegin(Gl.GL_QUADS);
             for (int i = 0; i < text.Length; i++)
             {
