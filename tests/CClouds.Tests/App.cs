@@ -109,14 +109,35 @@ namespace CClouds.Tests
             return file;
         }
 
-        /// <summary>Opens a file as Recent Files does, lets the test set the load options, and loads it.</summary>
-        public static void Load(string file, Action options = null)
+        public static readonly Color[] Four = { Color.FromArgb(255, 0, 0), Color.FromArgb(0, 255, 0), Color.FromArgb(0, 0, 255), Color.FromArgb(255, 255, 0) };
+
+        /// <summary>An image of four blocks: red and green on top, blue and yellow below.</summary>
+        public static string FourBlocks()
+        {
+            return ImageFile("four.png", 40, 30, (x, y) => Four[(x < 20 ? 0 : 1) + (y < 15 ? 0 : 2)]);
+        }
+
+        /// <summary>Puts a file into File › Recent Files, as choosing it in the open dialog does.</summary>
+        public static void AddRecentFile(string file)
         {
             Do(() =>
             {
                 Config.lastFile = file;
                 typeof(FormMaster).GetMethod("AddRecentFile", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(fForm, null);
             });
+        }
+
+        /// <summary>Sends the main window a key or mouse event (OnKeyDown, OnMouseMove ...) on the UI thread.</summary>
+        public static void Send(string method, EventArgs args)
+        {
+            MethodInfo m = typeof(FormMaster).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { args.GetType() }, null);
+            Do(() => m.Invoke(fForm, new object[] { args }));
+        }
+
+        /// <summary>Opens a file as Recent Files does, lets the test set the load options, and loads it.</summary>
+        public static void Load(string file, Action options = null)
+        {
+            AddRecentFile(file);
             Click("File", "Recent Files", Path.GetFileName(file));
             Do(() =>
             {

@@ -10,13 +10,6 @@ namespace CClouds.Tests
 {
     public class LoadTests
     {
-        private static readonly Color[] Four = { Color.FromArgb(255, 0, 0), Color.FromArgb(0, 255, 0), Color.FromArgb(0, 0, 255), Color.FromArgb(255, 255, 0) };
-
-        private static string FourBlocks()
-        {
-            return App.ImageFile("four.png", 40, 30, (x, y) => Four[(x < 20 ? 0 : 1) + (y < 15 ? 0 : 2)]);
-        }
-
         private static string Gradient()
         {
             return App.ImageFile("gradient.png", 60, 50, (x, y) => Color.FromArgb(x * 4, y * 5, (x * y) % 256));
@@ -25,7 +18,7 @@ namespace CClouds.Tests
         [Fact]
         public void LoadShowsTheImageAsACloud()
         {
-            string file = FourBlocks();
+            string file = App.FourBlocks();
             App.Load(file);
             Assert.Equal(new[] { "255,0,0", "0,255,0", "0,0,255", "255,255,0" }, App.Colors());
             Assert.Equal(1200, App.Get(() => RenderEngine.PixelCount));
@@ -45,7 +38,7 @@ namespace CClouds.Tests
         [Fact]
         public void RemoveIdenticalColorsOffKeepsAPixelAParticle()
         {
-            App.Load(FourBlocks(), () => Config.removeIdenticalColors = false);
+            App.Load(App.FourBlocks(), () => Config.removeIdenticalColors = false);
             Assert.Equal(1200, App.Colors().Length);
             Assert.Equal(4, App.Colors().Distinct().Count());
         }
@@ -113,27 +106,18 @@ namespace CClouds.Tests
         {
             string file = Path.Combine(Path.GetTempPath(), "text.png");
             File.WriteAllText(file, "not an image");
-            App.Do(() =>
-            {
-                Config.lastFile = file;
-                typeof(FormMaster).GetMethod("AddRecentFile", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(App.Form, null);
-            });
+            App.AddRecentFile(file);
             string message = App.Message(() => App.Click("File", "Recent Files", "text.png"));
             Assert.Contains("This Filetype isn't supported!", message);
             Assert.False(App.Get(() => App.Form.loadWin.Visible));
-            App.Load(FourBlocks());
+            App.Load(App.FourBlocks());
         }
 
         [Fact]
         public void EscAbortsALoadAndTheNextLoadWorks()
         {
             string big = App.ImageFile("big.png", 400, 300, (x, y) => Color.FromArgb(x % 256, y % 256, (x + y) % 256));
-            MethodInfo keyDown = typeof(FormMaster).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic);
-            App.Do(() =>
-            {
-                Config.lastFile = big;
-                typeof(FormMaster).GetMethod("AddRecentFile", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(App.Form, null);
-            });
+            App.AddRecentFile(big);
             App.Click("File", "Recent Files", "big.png");
             App.Do(() =>
             {
@@ -145,17 +129,17 @@ namespace CClouds.Tests
             });
             FieldInfo message = typeof(RenderEngine).GetField("_message", BindingFlags.Static | BindingFlags.NonPublic);
             App.WaitFor(() => ((string)message.GetValue(null)).Contains("Clustering"));
-            App.Do(() => keyDown.Invoke(App.Form, new object[] { new KeyEventArgs(Keys.Escape) }));
+            App.Send("OnKeyDown", new KeyEventArgs(Keys.Escape));
             App.WaitFor(() => App.Form.appState == AppState.Default);
             Assert.Equal(0, App.Get(() => ParticleEngine2.getParticleCount));
-            App.Load(FourBlocks());
+            App.Load(App.FourBlocks());
             Assert.Equal(4, App.Colors().Length);
         }
 
         [Fact]
         public void ColorModificationSetBakesIntoTheCloud()
         {
-            App.Load(FourBlocks());
+            App.Load(App.FourBlocks());
             if (!App.Get(() => App.Form.imgWin.Visible)) App.Click("View", "Image Viewer");
             App.Do(() =>
             {

@@ -9,17 +9,11 @@ namespace CClouds.Tests
 {
     public class SelectTests
     {
-        private static readonly Color[] Four = { Color.FromArgb(255, 0, 0), Color.FromArgb(0, 255, 0), Color.FromArgb(0, 0, 255), Color.FromArgb(255, 255, 0) };
+        private static readonly Color[] Four = App.Four;
 
         private static void LoadFour()
         {
-            App.Load(App.ImageFile("four.png", 40, 30, (x, y) => Four[(x < 20 ? 0 : 1) + (y < 15 ? 0 : 2)]));
-        }
-
-        private static void Call(string method, EventArgs args)
-        {
-            MethodInfo m = typeof(FormMaster).GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic, null, new[] { args.GetType() }, null);
-            App.Do(() => m.Invoke(App.Form, new object[] { args }));
+            App.Load(App.FourBlocks());
         }
 
         /// <summary>Moves the mouse over the particle of a colour, as the user sees it, and renders a frame.</summary>
@@ -37,18 +31,18 @@ namespace CClouds.Tests
                     if (view.GetPixel(x, y).ToArgb() == colour.ToArgb()) at = new Point(x, y);
             Assert.NotEqual(Point.Empty, at);
             Point mouse = new Point(at.X, at.Y + 1 + App.Get(() => App.Form.MainMenuStrip.Height));
-            Call("OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, mouse.X, mouse.Y, 0));
+            App.Send("OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, mouse.X, mouse.Y, 0));
             App.Do(() => App.Form.render());
-            Call("OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, mouse.X, mouse.Y, 0));
+            App.Send("OnMouseMove", new MouseEventArgs(MouseButtons.None, 0, mouse.X, mouse.Y, 0));
             return mouse;
         }
 
         private static void RightClick(Point mouse, bool control)
         {
             Keys key = control ? Keys.Control | Keys.ControlKey : Keys.ShiftKey;
-            Call("OnKeyDown", new KeyEventArgs(key));
-            Call("OnMouseDown", new MouseEventArgs(MouseButtons.Right, 1, mouse.X, mouse.Y, 0));
-            Call("OnKeyUp", new KeyEventArgs(key));
+            App.Send("OnKeyDown", new KeyEventArgs(key));
+            App.Send("OnMouseDown", new MouseEventArgs(MouseButtons.Right, 1, mouse.X, mouse.Y, 0));
+            App.Send("OnKeyUp", new KeyEventArgs(key));
         }
 
         [Fact]

@@ -50,11 +50,9 @@ namespace CClouds.Tests
             App.Click("Camera", "Rotation", "Off");
             App.Click("Camera", "Reset Camera");
             float yaw = App.Get(() => Camera.getYaw());
-            MethodInfo keyDown = typeof(FormMaster).GetMethod("OnKeyDown", BindingFlags.Instance | BindingFlags.NonPublic);
-            MethodInfo keyUp = typeof(FormMaster).GetMethod("OnKeyUp", BindingFlags.Instance | BindingFlags.NonPublic);
-            App.Do(() => keyDown.Invoke(App.Form, new object[] { new KeyEventArgs(Keys.Left) }));
+            App.Send("OnKeyDown", new KeyEventArgs(Keys.Left));
             for (int i = 0; i < 10; i++) { App.Do(() => App.Form.render()); Thread.Sleep(20); }
-            App.Do(() => keyUp.Invoke(App.Form, new object[] { new KeyEventArgs(Keys.Left) }));
+            App.Send("OnKeyUp", new KeyEventArgs(Keys.Left));
             float turned = App.Get(() => Camera.getYaw());
             Assert.NotEqual(yaw, turned);
 
