@@ -338,7 +338,7 @@ namespace CClouds
         private void shell_sort(ref ArrayList list)
         {
             int n = list.Count - 1;
-            int h = (int)(n / 2);
+            int h = (int)((n + 1) / 2);
             while (h > 0)
             {
                 for (int i = 0; i <= n - h; i++)

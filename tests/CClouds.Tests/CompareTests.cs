@@ -26,27 +26,28 @@ namespace CClouds.Tests
             Button compare = (Button)win.Controls.Find("button_start", true)[0];
             App.WaitFor(() => compare.Enabled);
             return App.Get(() => ((ListView)win.Controls.Find("listView1", true)[0]).Items.Cast<ListViewItem>()
-                .Select(i => i.SubItems[1].Text).OrderBy(c => c).ToArray());
+                .Select(i => i.SubItems[1].Text + " " + i.SubItems[2].Text).ToArray());
         }
 
-        // A holds red, green and blue; B holds green, blue and yellow.
+        // A holds red, green and blue; B holds green, twice as much blue, and yellow.
         [Fact]
         public void CompareListsTheColourSetsOfTwoImages()
         {
             App.Load(Stripes("a.png", Color.FromArgb(255, 0, 0), Color.FromArgb(0, 255, 0), Color.FromArgb(0, 0, 255)));
             App.Click("Color Compare", "Add Image to Comparer 1");
-            App.Load(Stripes("b.png", Color.FromArgb(0, 255, 0), Color.FromArgb(0, 0, 255), Color.FromArgb(255, 255, 0)));
+            App.Load(Stripes("b.png", Color.FromArgb(0, 255, 0), Color.FromArgb(0, 0, 255), Color.FromArgb(0, 0, 255), Color.FromArgb(255, 255, 0)));
             App.Click("Color Compare", "Add Image to Comparer 2");
             App.Click("Color Compare", "Compare");
             Assert.Equal("A: a.png", App.Get(() => App.Form.compareWin.Controls.Find("label_image1", true)[0].Text));
             Bitmap thumbnail = App.Get(() => (Bitmap)((PictureBox)App.Form.compareWin.Controls.Find("pictureBox_image2", true)[0]).Image);
-            Assert.Equal(Color.FromArgb(255, 255, 0).ToArgb(), thumbnail.GetPixel(25, 5).ToArgb());
+            Assert.Equal(Color.FromArgb(255, 255, 0).ToArgb(), thumbnail.GetPixel(35, 5).ToArgb());
 
-            Assert.Equal(new[] { "0,0,255", "0,255,0" }, Compare(0));
-            Assert.Equal(new[] { "255,0,0", "255,255,0" }, Compare(1));
-            Assert.Equal(new[] { "0,0,255", "0,255,0", "255,0,0", "255,255,0" }, Compare(2));
-            Assert.Equal(new[] { "255,0,0" }, Compare(3));
-            Assert.Equal(new[] { "255,255,0" }, Compare(4));
+            // shares of the larger image, largest first
+            Assert.Equal(new[] { "0,0,255 75.00", "0,255,0 50.00" }, Compare(0));
+            Assert.Equal(new[] { "255,0,0 25.00", "255,255,0 25.00" }, Compare(1).OrderBy(c => c));
+            Assert.Equal(new[] { "0,0,255 25.00", "0,255,0 25.00", "255,0,0 25.00", "255,255,0 25.00" }, Compare(2).OrderBy(c => c));
+            Assert.Equal(new[] { "255,0,0 25.00" }, Compare(3));
+            Assert.Equal(new[] { "255,255,0 25.00" }, Compare(4));
             App.Do(() => App.Form.compareWin.Hide());
         }
     }

@@ -52,6 +52,13 @@ namespace CClouds.Tests
                     if (p.R == 255) p.Visible = false;
             });
             Assert.Equal(new[] { "0,255,0 40.00", "0,0,255 40.00", "2,250,3 20.00" }, Calculate(0, 0, false, 0));
+            // two colours are sorted as well
+            App.Do(() =>
+            {
+                foreach (Particle2 p in ParticleEngine2.ps1.particles)
+                    if (p.B == 255) p.Visible = false;
+            });
+            Assert.Equal(new[] { "0,255,0 66.67", "2,250,3 33.33" }, Calculate(0, 0, false, 0));
 
             App.Click("Edit", "Clear All");
             Assert.Equal(0, App.Get(() => ((ListView)App.Form.statistikWin.Controls.Find("listView1", true)[0]).Items.Count));
