@@ -54,8 +54,8 @@ namespace CClouds
         public void calcPositionRGB(float currentParticleSize)
         {
             _position.x = colorPosition3D.colorToPosition_RGB(0, _color.x / 255.0f);
-            _position.y = colorPosition3D.colorToPosition_RGB(1, _color.y / 255.0f);
-            _position.z = colorPosition3D.colorToPosition_RGB(2, _color.z / 255.0f);
+            _position.y = colorPosition3D.colorToPosition_RGB(1, _color.z / 255.0f);
+            _position.z = colorPosition3D.colorToPosition_RGB(2, _color.y / 255.0f);
         }
 
         public void calcPositionHSV()
@@ -117,8 +117,8 @@ namespace CClouds
             C = M = Y = 0.0;
             PtColorConversion.RgbToCMY(ref _color.x, ref _color.y, ref _color.z, ref C, ref M, ref Y);
             _position.x = colorPosition3D.colorToPosition_CMY(0, C);
-            _position.y = colorPosition3D.colorToPosition_CMY(1, M);
-            _position.z = colorPosition3D.colorToPosition_CMY(2, Y);
+            _position.y = colorPosition3D.colorToPosition_CMY(1, Y);
+            _position.z = colorPosition3D.colorToPosition_CMY(2, M);
         }
         public void calcPositionHunterLAB()
         {

@@ -38,6 +38,9 @@ namespace CClouds.Tests
             AssertRange(ps.Select(p => p.Position_X), -100, 100);
             AssertRange(ps.Select(p => p.Position_Y), -100, 100);
             AssertRange(ps.Select(p => p.Position_Z), -100, 100);
+            // blue goes up the vertical "B" axis, green along the depth "G" axis
+            if (space == ColorSpace.RGB)
+                Assert.Equal(new[] { 100f, -100f }, new[] { ps[4].Position_Y, ps[2].Position_Z }.Select(v => (float)Math.Round(v, 3)));
         }
 
         [Fact]
