@@ -327,7 +327,7 @@ namespace CClouds
             Graphics gr = Graphics.FromImage(bmp);
             gr.Clear(Color.Black);
             gr.FillRectangle(new SolidBrush(Color.FromArgb(entry.r, entry.g, entry.b)), 1, 1, 14, 14);
-            iList.Images.Add(bmp);
+            iList.Images.Add(new Bitmap(bmp));
 
             gr.Dispose();
             bmp.Dispose();

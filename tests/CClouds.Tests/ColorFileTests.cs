@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -51,6 +52,18 @@ namespace CClouds.Tests
             if (!App.Get(() => App.Form.colorEditWin.Visible)) App.Click("Edit", "Color Editor");
             FormColorEdit editor = App.Get(() => App.Form.colorEditWin);
             ListView list = App.Get(() => Find<ListView>(editor, "listView1"));
+            // a new list shows the swatch of its first colour
+            App.Do(() =>
+            {
+                App.Press(editor, "button_new");
+                Find<TextBox>(editor, "textBox_name").Text = "Beta";
+                Find<NumericUpDown>(editor, "numericUpDown_r").Value = 10;
+                Find<NumericUpDown>(editor, "numericUpDown_g").Value = 20;
+                Find<NumericUpDown>(editor, "numericUpDown_b").Value = 30;
+                App.Press(editor, "button_add");
+            });
+            Assert.Equal(new[] { "Beta,10,20,30" }, App.Get(() => Listed(list)));
+            Assert.Equal(Color.FromArgb(10, 20, 30).ToArgb(), App.Get(() => ((Bitmap)list.SmallImageList.Images[0]).GetPixel(8, 8).ToArgb()));
             App.Do(() =>
             {
                 Call(editor, "openFile", file);
