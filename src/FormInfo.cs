@@ -12,7 +12,6 @@ namespace CClouds
         private System.ComponentModel.IContainer components = null;
         private Label label_name;
         private Label label_version;
-        private Label label_text;
         private Button button_ok;
 
         private FormMaster fFormMaster;
@@ -42,7 +41,6 @@ namespace CClouds
         {
             this.label_name = new Label();
             this.label_version = new Label();
-            this.label_text = new Label();
             this.button_ok = new Button();
             this.SuspendLayout();
             //
@@ -58,13 +56,6 @@ namespace CClouds
             this.label_version.Location = new Point(12, 48);
             this.label_version.Name = "label_version";
             this.label_version.Size = new Size(276, 20);
-            //
-            // label_text
-            //
-            this.label_text.Location = new Point(12, 72);
-            this.label_text.Name = "label_text";
-            this.label_text.Size = new Size(276, 20);
-            this.label_text.Text = "Color Clouds - the colors of an image in 3D";
             //
             // button_ok
             //
@@ -83,7 +74,6 @@ namespace CClouds
             this.ClientSize = new Size(300, 139);
             this.Controls.Add(this.label_name);
             this.Controls.Add(this.label_version);
-            this.Controls.Add(this.label_text);
             this.Controls.Add(this.button_ok);
             this.FormBorderStyle = FormBorderStyle.FixedDialog;
             this.MaximizeBox = false;

@@ -32,12 +32,12 @@ namespace CClouds.Tests
         private static void Start()
         {
             // The program reads its data beside the exe (Application.StartupPath). Under the test
-            // host that is the host's folder, so the data folders of this build are linked there.
-            foreach (string dir in new[] { "data", "shader", "colors" })
-            {
-                string link = Path.Combine(Application.StartupPath, dir);
-                Process.Start("ln", "-sfn " + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, dir) + " " + link).WaitForExit();
-            }
+            // host that is the host's folder, so the data folders of this build are linked there
+            // for the run, and removed when the tests' app domain is unloaded at the end of the run.
+            string[] links = new[] { "data", "shader", "colors" }.Select(dir => Path.Combine(Application.StartupPath, dir)).ToArray();
+            foreach (string link in links)
+                Process.Start("ln", "-sfn " + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Path.GetFileName(link)) + " " + link).WaitForExit();
+            AppDomain.CurrentDomain.DomainUnload += (sender, e) => Process.Start("rm", "-f " + string.Join(" ", links)).WaitForExit();
             Type program = typeof(FormMaster).Assembly.GetType("CClouds.Program");
             MethodInfo main = program.GetMethod("Main", BindingFlags.Static | BindingFlags.NonPublic);
             Thread ui = new Thread(() => main.Invoke(null, null));

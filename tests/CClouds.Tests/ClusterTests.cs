@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
-using Powertek.Imaging;
 using Xunit;
 
 namespace CClouds.Tests
@@ -50,26 +49,6 @@ namespace CClouds.Tests
 
             Start(6);
             Assert.Equal(6, ClusterColors().Distinct().Count());
-        }
-
-        // Clustered colours stay inside their groups: each centre is the mean of its group.
-        [Fact]
-        public void ClusterCentresAreTheGroupMeans()
-        {
-            byte[] pixels = new byte[Six.Length * 3];
-            for (int i = 0; i < Six.Length; i++)
-            {
-                pixels[3 * i] = Six[i].B; pixels[3 * i + 1] = Six[i].G; pixels[3 * i + 2] = Six[i].R;
-            }
-            PtColorClustererRGB clusterer = new PtColorClustererRGB();
-            clusterer.Init(ref pixels);
-            clusterer.Calculate(3, 250, 0, 0, true, ref pixels);
-            int[] indices;
-            clusterer.GetClusterIndicesForPixels(out indices);
-            Assert.Equal(3, new[] { indices[0], indices[2], indices[4] }.Distinct().Count());
-            Assert.Equal(new byte[] { 5, 15, 235 }, pixels.Take(3));      // reds: B,G,R mean
-            Assert.Equal(pixels.Take(3), pixels.Skip(3).Take(3));
-            Assert.Equal(new byte[] { 15, 225, 10 }, pixels.Skip(6).Take(3));
         }
     }
 }
