@@ -103,6 +103,7 @@ namespace CClouds
 				
 				buildDrawData(ref ps);
 				
+				fFullInit = false;
 			}
 			catch
 			{
@@ -266,7 +267,12 @@ namespace CClouds
 			
 
 			if (ps.fDLCallList != null)
+			{
+				for (int i=0; i < ps.fDLCallList.Length; i++)
+					if (ps.fDLCallList[i] > 0)
+						Gl.glDeleteLists(ps.fDLCallList[i], 1);
 				ps.fDLCallList = null;
+			}
 
 			if (ps.verticesVA != null)
 				ps.verticesVA = null;
@@ -670,8 +676,8 @@ namespace CClouds
 
 						RenderEngine.renderProgress(100, "     Cleaning Up...", false);
 						Application.DoEvents();
-
-						break;
+						clear(ref ps);
+						return;
 					}
 			}
 
@@ -762,8 +768,8 @@ namespace CClouds
 
 						RenderEngine.renderProgress(100, "     Cleaning Up...", false);
 						Application.DoEvents();
-
-						break;
+						clear(ref ps);
+						return;
 					}
 			}
 
@@ -827,8 +833,8 @@ namespace CClouds
 
 						RenderEngine.renderProgress(100, "     Cleaning Up...", false);
 						Application.DoEvents();
-
-						break;
+						clear(ref ps);
+						return;
 					}
 			}
 
@@ -1932,6 +1938,7 @@ namespace CClouds
 
 			if (cnt==0) return false;
 
+			clearDrawData(ref ps);
 			buildDrawData(ref ps);
 
 			return true;

@@ -195,6 +195,7 @@ namespace CClouds
                         if (ColorEntries.loadfromFile(Config.currentColorLoadingFile, out ceArray) == false)
                         {
                             _formMaster.Invoke(_delegateThrdError, null);
+                            if (currentBmp != _currentBmp) currentBmp.Dispose();
                             return;
                         }
                         Color[] ColorPaletteCustom = new Color[ceArray.Length];
@@ -256,6 +257,7 @@ namespace CClouds
                     _formMaster.fIdentIdices = null;
                 }
 
+                if (currentBmp != _currentBmp) currentBmp.Dispose();
                 currentBmp = null;
                 tmpPixels = null;
                 compressedPixels = null;

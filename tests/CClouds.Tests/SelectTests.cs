@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
+using Tao.OpenGl;
 using Xunit;
 
 namespace CClouds.Tests
@@ -84,6 +85,25 @@ namespace CClouds.Tests
             App.Click("Edit", "Clear All");
             Assert.Equal(0, App.Get(() => ParticleEngine2.getParticleCount));
             Assert.Equal("CClouds", App.Get(() => App.Form.Text));
+        }
+
+        // A rebuild, by a new colour space or by hiding a colour, deletes the display lists it replaces.
+        [Fact]
+        public void RebuildsDeleteTheListsTheyReplace()
+        {
+            LoadFour();
+            App.Click("Engine", "RenderMode", "Display Lists (CallLists)");
+            int[] lists = App.Get(() => ParticleEngine2.ps1.fDLCallList);
+            App.Click("Engine", "Color Space", "HSV Cone");
+            Assert.All(lists, list => Assert.False(App.Get(() => Gl.glIsList(list))));
+
+            App.Click("Engine", "RenderMode", "Display List (Full)");
+            Point mouse = HoverOver(Four[3]);
+            int full = App.Get(() => ParticleEngine2.ps1.fDL);
+            RightClick(mouse, false);
+            Assert.Equal(3, App.Colors().Length);
+            Assert.False(App.Get(() => Gl.glIsList(full)));
+            App.Click("Engine", "RenderMode", "Vertex Buffer Object (VBO)");
         }
 
         // The five colour set views of the MultiView menu, on a master with one colour hidden after copying.

@@ -59,6 +59,17 @@ namespace CClouds.Tests
                     if (p.B == 255) p.Visible = false;
             });
             Assert.Equal(new[] { "0,255,0 66.67", "2,250,3 33.33" }, Calculate(0, 0, false, 0));
+            // a window too short for the chart keeps its last chart
+            FormStatistik win = App.Get(() => App.Form.statistikWin);
+            App.Do(() =>
+            {
+                Size size = win.ClientSize;
+                win.ClientSize = new Size(size.Width, win.Controls["panel_options"].Height + 10);
+                CheckBox equalHeight = (CheckBox)win.Controls.Find("checkBox_equalHeight", true)[0];
+                equalHeight.Checked = !equalHeight.Checked;
+                equalHeight.Checked = !equalHeight.Checked;
+                win.ClientSize = size;
+            });
 
             App.Click("Edit", "Clear All");
             Assert.Equal(0, App.Get(() => ((ListView)App.Form.statistikWin.Controls.Find("listView1", true)[0]).Items.Count));

@@ -15,14 +15,15 @@ namespace CClouds
             }
             int height = panel.Height - 20;
             int width = panel.Width;
+            if (height <= 0) return;
             if (data.Length > width - Config.offsetLeft) width = data.Length + Config.offsetLeft + Config.offsetLeft;
 
             Bitmap bmp = new Bitmap(width, height);
 
             Graphics g = Graphics.FromImage(bmp);
             g.Clear(SystemColors.ControlDark);
-            g.DrawLine(new Pen(Color.Black), Config.offsetLeft, height - Config.offsetTop, width - 40, height - Config.offsetLower);
-            g.DrawLine(new Pen(Color.Black), Config.offsetLeft, height - Config.offsetTop, Config.offsetLeft, Config.offsetTop);
+            g.DrawLine(Pens.Black, Config.offsetLeft, height - Config.offsetTop, width - 40, height - Config.offsetLower);
+            g.DrawLine(Pens.Black, Config.offsetLeft, height - Config.offsetTop, Config.offsetLeft, Config.offsetTop);
 
             int yCoord;
             float blaw;
@@ -43,7 +44,8 @@ namespace CClouds
 
                         if (equalHeight) yCoord = 0; else yCoord = height2 - height3;
 
-                        g.DrawLine(new Pen(Color.FromArgb(data[i].r, data[i].g, data[i].b)), i + Config.offsetLeft, bmp.Height - Config.offsetLower, i + Config.offsetLeft, (Config.offsetLower + yCoord));
+                        using (Pen p = new Pen(Color.FromArgb(data[i].r, data[i].g, data[i].b)))
+                            g.DrawLine(p, i + Config.offsetLeft, bmp.Height - Config.offsetLower, i + Config.offsetLeft, (Config.offsetLower + yCoord));
                     }
                 }
                 else
@@ -56,9 +58,10 @@ namespace CClouds
 
                         if (equalHeight) yCoord = 0; else yCoord = height2 - height3;
 
+                        using (Pen p = new Pen(Color.FromArgb(data[j].r, data[j].g, data[j].b)))
                         for (int k = 0; k < Config.widthMulti; k++)
                         {
-                            g.DrawLine(new Pen(Color.FromArgb(data[j].r, data[j].g, data[j].b)), j * Config.widthMulti + k + Config.offsetLeft, bmp.Height - Config.offsetLower, j * Config.widthMulti + k + Config.offsetLeft, (Config.offsetLower + yCoord));
+                            g.DrawLine(p, j * Config.widthMulti + k + Config.offsetLeft, bmp.Height - Config.offsetLower, j * Config.widthMulti + k + Config.offsetLeft, (Config.offsetLower + yCoord));
                         }
                     }
                 }
@@ -73,8 +76,10 @@ namespace CClouds
 
             pb.Width = bmp.Width;
             pb.Height = bmp.Height;
+            if (pb.Image != null) pb.Image.Dispose();
             pb.Image = bmp;
 
+            f2.Dispose();
             b2.Dispose();
             g.Dispose();
         }
@@ -90,8 +95,8 @@ namespace CClouds
 
             Graphics g = Graphics.FromImage(bmp);
             g.Clear(SystemColors.ControlDark);
-            g.DrawLine(new Pen(Color.Black), 40, height - 40, width - 40, height - 40);
-            g.DrawLine(new Pen(Color.Black), 40, height - 40, 40, 40);
+            g.DrawLine(Pens.Black, 40, height - 40, width - 40, height - 40);
+            g.DrawLine(Pens.Black, 40, height - 40, 40, 40);
 
             Font f2 = new Font("Arial", 10.0f);
             Brush b2 = new SolidBrush(Color.Black);
@@ -101,8 +106,10 @@ namespace CClouds
             g.DrawString(maxCount.ToString(), f2, b2, new PointF(5.0f, 40.0f));
             g.DrawString("0", f2, b2, new PointF(width - 55.0f, height - 32.0f));
 
+            if (pb.Image != null) pb.Image.Dispose();
             pb.Image = bmp;
 
+            f2.Dispose();
             b2.Dispose();
             g.Dispose();
         }
