@@ -317,8 +317,6 @@ namespace CClouds
 
         private void showFile()
         {
-            listView1.Items.Clear();
-            imageList1.Images.Clear();
             ColorEntries.showColorsInListView(ref fColors, ref listView1, ref imageList1);
             showFileName();
         }

@@ -338,13 +338,19 @@ namespace CClouds
         }
 
         /// <summary>
-        /// Asks for a file, with the last one as default, and writes the list to it; the chosen name, or null.
+        /// Asks for a file, with the last one as default, and writes the list to it; the chosen name, or null
+        /// when the user cancels or the file can't be written (which a message says).
         /// </summary>
         protected string saveResult(string lastFile)
         {
             saveFileDialog1.FileName = Path.GetFileName(lastFile);
-            if (saveFileDialog1.ShowDialog() != DialogResult.OK || !SaveList(saveFileDialog1.FileName, fData))
+            if (saveFileDialog1.ShowDialog() != DialogResult.OK)
                 return null;
+            if (!SaveList(saveFileDialog1.FileName, fData))
+            {
+                MessageBox.Show("Could not save the list!", Text, MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return null;
+            }
             return saveFileDialog1.FileName;
         }
 

@@ -108,6 +108,7 @@ namespace CClouds
             if (state == AppState.Default)
             {
                 showResult(null, 0);
+                disposeImages();
                 pictureBox_image1.Image = null;
                 pictureBox_image2.Image = null;
                 label_image1.Text = "";
@@ -123,11 +124,18 @@ namespace CClouds
         public void Init()
         {
             showResult(null, 0);
+            disposeImages();
             pictureBox_image1.Image = thumbnail(fFormMaster.compare1_bitmapStack_ViewBmp, fFormMaster.compare1_width, fFormMaster.compare1_height);
             pictureBox_image2.Image = thumbnail(fFormMaster.compare2_bitmapStack_ViewBmp, fFormMaster.compare2_width, fFormMaster.compare2_height);
             label_image1.Text = "A: " + fFormMaster.compare1_filename;
             label_image2.Text = "B: " + fFormMaster.compare2_filename;
             SetState(fFormMaster.appState);
+        }
+
+        private void disposeImages()
+        {
+            if (pictureBox_image1.Image != null) pictureBox_image1.Image.Dispose();
+            if (pictureBox_image2.Image != null) pictureBox_image2.Image.Dispose();
         }
 
         private static Bitmap thumbnail(FBOStack stack, int width, int height)

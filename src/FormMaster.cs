@@ -2119,6 +2119,7 @@ namespace CClouds
 			byte[] pixelArray = imgWin.Get128XImage(out pw, out ph);
 			System.Drawing.Bitmap bmp = PtBitmap.ArrayToBitmap32(pixelArray, 32, pw, ph);
 			this.buildHistoStat(bmp);
+			bmp.Dispose();
 			
 			Application.DoEvents();
 		}
@@ -2726,7 +2727,7 @@ namespace CClouds
 			if(Config.showImgViewer)
 			{
 				imgWin.Show();
-				toolWin.BringToFront();
+				imgWin.BringToFront();
 			}
 			else
 				imgWin.Hide();
@@ -2752,7 +2753,7 @@ namespace CClouds
 			if(Config.showColorEdit)
 			{
 				colorEditWin.Show();
-				toolWin.BringToFront();
+				colorEditWin.BringToFront();
 			}
 			else
 				colorEditWin.Hide();
@@ -2920,6 +2921,7 @@ namespace CClouds
 				{
 					if(!PtBitmap.ChangePixelFormat(tmpBmp, out FullSizeBmp, System.Drawing.Imaging.PixelFormat.Format32bppArgb ) )
 					{
+                        tmpBmp.Dispose();
                         MessageBox.Show("The Pixelformat of the Image isn't supported!", "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
                         this.SetAppState(AppState.Default);
                         return false;
@@ -2937,6 +2939,7 @@ namespace CClouds
             }
             catch
             {
+				if(tmpBmp != null) tmpBmp.Dispose();
 				MessageBox.Show("This Filetype isn't supported!", "ERROR", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 				this.SetAppState(AppState.Default);
 				return false;
@@ -3188,6 +3191,7 @@ namespace CClouds
 				byte[] pixelArray = imgWin.Get128XImage(out pw, out ph);
 				System.Drawing.Bitmap bmp = PtBitmap.ArrayToBitmap32(pixelArray, 32, pw, ph);
 				this.buildHistoStat(bmp);
+				bmp.Dispose();
 				Application.DoEvents();
 				ParticleEngine2.buildDrawData(ref ParticleEngine2.ps1);
 			}
@@ -3447,6 +3451,7 @@ namespace CClouds
 			String ext = Path.GetExtension(saveFileDialog1.FileName).ToLower();
 			if(ext.Equals(".bmp")) bmp.Save(saveFileDialog1.FileName, System.Drawing.Imaging.ImageFormat.Bmp);
 			else PtBitmap.SaveJpg(bmp, saveFileDialog1.FileName, 80);
+			bmp.Dispose();
 		}
 
 		private void alternativeMouseControlToolStripMenuItem_Click(object sender, System.EventArgs e)

@@ -148,10 +148,10 @@ namespace CClouds
                     Image img = new Bitmap( 16, 16, PixelFormat.Format32bppRgb );
                     Graphics g = Graphics.FromImage( img );
                     g.Clear( Color.Black );
-                    g.FillRectangle( new SolidBrush( Color.FromArgb(
+                    using ( SolidBrush brush = new SolidBrush( Color.FromArgb(
                                     (int)( (CCEntry)colors[i] ).r,
                                     (int)( (CCEntry)colors[i] ).g,
-                                    (int)( (CCEntry)colors[i] ).b ) ), 1, 1, 14, 14 );
+                                    (int)( (CCEntry)colors[i] ).b ) ) ) g.FillRectangle( brush, 1, 1, 14, 14 );
                     g.Dispose();
                     imageList.Images.Add( img );
         

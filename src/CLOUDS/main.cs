@@ -634,7 +634,7 @@ namespace CClouds
 
 		public void ReleaseGLContext()
 		{
-			if (!_initialized)
+			if (taoGlContext_Panel1 == null)
 				return;
 			_initialized = false;
 			taoGlContext_Panel1.MakeCurrent();
@@ -878,6 +878,7 @@ namespace CClouds
 			toolStripMenuItem_S5.Checked = false;
 			toolStripMenuItem_S6.Checked = false;
 			toolStripMenuItem_S7.Checked = false;
+			toolStripMenuItem_S8.Checked = false;
 			switch(choice)
 			{
 				case 0:
@@ -911,6 +912,9 @@ namespace CClouds
 				case 7:
 					toolStripMenuItem_S7.Checked = true;
 					panel1.AutoScroll = false;
+					break;
+				case 8:
+					toolStripMenuItem_S8.Checked = true;
 					break;
 			}
 			if ((choice != Config.imgZoom) || (choice == 7) || (forceZoom))
@@ -1061,6 +1065,7 @@ namespace CClouds
 					pic.Save(saveFileDialog1.FileName, System.Drawing.Imaging.ImageFormat.Bmp);
 				else
 					PtBitmap.SaveJpg(pic, saveFileDialog1.FileName, 80);
+				pic.Dispose();
 			}
 		}
 
@@ -1418,6 +1423,10 @@ namespace CClouds
 			g.DrawLine(p, (int)((float)v * ((float)pic.Width - 5)) - 1, 0, (int)((float)v * ((float)pic.Width - 5)) - 1, pic.Height - 1);
 			g.DrawLine(p, (int)((float)v * ((float)pic.Width - 5)) + 3, 0, (int)((float)v * ((float)pic.Width - 5)) + 3, pic.Height - 1);
 			
+			sb.Dispose();
+			p.Dispose();
+			g.Dispose();
+			if (pb.Image != null) pb.Image.Dispose();
 			pb.Image = pic;
 		}
 

@@ -279,7 +279,7 @@ namespace CClouds
                     CCEntry cce = (CCEntry)list[ii];
                     System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(First_ColorLayover);
                     g.Clear(System.Drawing.Color.Black);
-                    g.FillRectangle(new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb((int)cce.r, (int)cce.g, (int)cce.b)), 1, 1, 14, 14);
+                    using (System.Drawing.SolidBrush brush = new System.Drawing.SolidBrush(System.Drawing.Color.FromArgb((int)cce.r, (int)cce.g, (int)cce.b))) g.FillRectangle(brush, 1, 1, 14, 14);
                     imageList.Images.Add(First_ColorLayover);
                     g.Dispose();
                     m_formCompare.Invoke(_delegateThrdProgress, new object[] {ii, 2 * list.Count});

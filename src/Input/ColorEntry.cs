@@ -173,11 +173,11 @@ namespace CClouds
 
         public static void showColorsInListView(ref ColorEntry[] colorArray, ref ListView lw, ref ImageList iList)
         {
-            if (colorArray == null)
-                return;
-
             lw.Items.Clear();
             iList.Images.Clear();
+
+            if (colorArray == null)
+                return;
 
 
             lw.BeginUpdate();
@@ -192,7 +192,7 @@ namespace CClouds
                 icons[i] = new Bitmap(16, 16);
                 Graphics gr = Graphics.FromImage(icons[i]);
                 gr.Clear(Color.Black);
-                gr.FillRectangle(new SolidBrush(Color.FromArgb(colorArray[i].r, colorArray[i].g, colorArray[i].b)), 1, 1, 14, 14);
+                using (SolidBrush brush = new SolidBrush(Color.FromArgb(colorArray[i].r, colorArray[i].g, colorArray[i].b))) gr.FillRectangle(brush, 1, 1, 14, 14);
                 gr.Dispose();
             }
 
@@ -212,11 +212,11 @@ namespace CClouds
 
         public static void showColorsInListView(ref ArrayList colorArray, ref ListView lw, ref ImageList iList)
         {
-            if (colorArray.Count == 0)
-                return;
-
             lw.Items.Clear();
             iList.Images.Clear();
+
+            if (colorArray.Count == 0)
+                return;
 
 
             lw.BeginUpdate();
@@ -231,7 +231,7 @@ namespace CClouds
                 icons[i] = new Bitmap(16, 16);
                 Graphics gr = Graphics.FromImage(icons[i]);
                 gr.Clear(Color.Black);
-                gr.FillRectangle(new SolidBrush(Color.FromArgb(((ColorEntry)colorArray[i]).r, ((ColorEntry)colorArray[i]).g, ((ColorEntry)colorArray[i]).b)), 1, 1, 14, 14);
+                using (SolidBrush brush = new SolidBrush(Color.FromArgb(((ColorEntry)colorArray[i]).r, ((ColorEntry)colorArray[i]).g, ((ColorEntry)colorArray[i]).b))) gr.FillRectangle(brush, 1, 1, 14, 14);
                 gr.Dispose();
             }
 
@@ -266,7 +266,7 @@ namespace CClouds
             Bitmap bmp = new Bitmap(16, 16);
             Graphics gr = Graphics.FromImage(bmp);
             gr.Clear(Color.Black);
-            gr.FillRectangle(new SolidBrush(Color.FromArgb(r, g, b)), 1, 1, 14, 14);
+            using (SolidBrush brush = new SolidBrush(Color.FromArgb(r, g, b))) gr.FillRectangle(brush, 1, 1, 14, 14);
             iList.Images[id] = new Bitmap(bmp);
 
             gr.Dispose();
@@ -297,7 +297,7 @@ namespace CClouds
             Bitmap bmp = new Bitmap(16, 16);
             Graphics gr = Graphics.FromImage(bmp);
             gr.Clear(Color.Black);
-            gr.FillRectangle(new SolidBrush(Color.FromArgb(r, g, b)), 1, 1, 14, 14);
+            using (SolidBrush brush = new SolidBrush(Color.FromArgb(r, g, b))) gr.FillRectangle(brush, 1, 1, 14, 14);
             iList.Images[id] = new Bitmap(bmp);
 
             gr.Dispose();
@@ -326,7 +326,7 @@ namespace CClouds
             Bitmap bmp = new Bitmap(16, 16);
             Graphics gr = Graphics.FromImage(bmp);
             gr.Clear(Color.Black);
-            gr.FillRectangle(new SolidBrush(Color.FromArgb(entry.r, entry.g, entry.b)), 1, 1, 14, 14);
+            using (SolidBrush brush = new SolidBrush(Color.FromArgb(entry.r, entry.g, entry.b))) gr.FillRectangle(brush, 1, 1, 14, 14);
             iList.Images.Add(new Bitmap(bmp));
 
             gr.Dispose();

@@ -868,6 +868,10 @@ namespace CClouds
             gx.DrawLine(p, (int)(fTemp * (bmp.Width - 5)) - 1, 0, (int)(fTemp * (bmp.Width - 5)) - 1, bmp.Height - 1);
             gx.DrawLine(p, (int)(fTemp * (bmp.Width - 5)) + 3, 0, (int)(fTemp * (bmp.Width - 5)) + 3, bmp.Height - 1);
 
+            sb.Dispose();
+            p.Dispose();
+            gx.Dispose();
+            if (pb.Image != null) pb.Image.Dispose();
             pb.Image = bmp;
 
             label.Text = (fTemp * 255d).ToString("0");
@@ -1237,7 +1241,7 @@ namespace CClouds
         private void button_SelectCSF_Click(object sender, System.EventArgs e)
         {
             openFileDialog1.FileName = Config.currentColorSelectionFile;
-            openFileDialog1.InitialDirectory = Path.GetFullPath(Config.currentColorSelectionFile);
+            openFileDialog1.InitialDirectory = Path.GetDirectoryName(Path.GetFullPath(Config.currentColorSelectionFile));
             openFileDialog1.Filter = "Text Files (*.txt)|*.txt|All Files (*.*)|*.*";
 
             if (openFileDialog1.ShowDialog() == DialogResult.OK)
@@ -1255,7 +1259,7 @@ namespace CClouds
         private void button_SelectCLF_Click(object sender, System.EventArgs e)
         {
             openFileDialog1.FileName = Config.currentColorLoadingFile;
-            openFileDialog1.InitialDirectory = Path.GetFullPath(Config.currentColorLoadingFile);
+            openFileDialog1.InitialDirectory = Path.GetDirectoryName(Path.GetFullPath(Config.currentColorLoadingFile));
             openFileDialog1.Filter = "Text Files (*.txt)|*.txt|All Files (*.*)|*.*";
 
             if (openFileDialog1.ShowDialog() == DialogResult.OK)

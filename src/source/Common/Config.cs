@@ -325,29 +325,29 @@ namespace CClouds
 
                 imgZoom         = (int)Registry.GetValue(reginipath, "imgZoom", 3);
 
-                bgColorR        = (float)Convert.ToDouble((string)Registry.GetValue(reginipath, "bgColorR", "0.254"));
-                bgColorG        = (float)Convert.ToDouble((string)Registry.GetValue(reginipath, "bgColorG", "0.2465"));
-                bgColorB        = (float)Convert.ToDouble((string)Registry.GetValue(reginipath, "bgColorB", "0.356"));
+                bgColorR        = (float)Convert.ToDouble(Registry.GetValue(reginipath, "bgColorR", 0.254));
+                bgColorG        = (float)Convert.ToDouble(Registry.GetValue(reginipath, "bgColorG", 0.2465));
+                bgColorB        = (float)Convert.ToDouble(Registry.GetValue(reginipath, "bgColorB", 0.356));
 
-                borderColorR    = (float)Convert.ToDouble((string)Registry.GetValue(reginipath, "borderColorR", "0.4"));
-                borderColorG    = (float)Convert.ToDouble((string)Registry.GetValue(reginipath, "borderColorG", "0.4"));
-                borderColorB    = (float)Convert.ToDouble((string)Registry.GetValue(reginipath, "borderColorB", "0.4"));
+                borderColorR    = (float)Convert.ToDouble(Registry.GetValue(reginipath, "borderColorR", 0.4));
+                borderColorG    = (float)Convert.ToDouble(Registry.GetValue(reginipath, "borderColorG", 0.4));
+                borderColorB    = (float)Convert.ToDouble(Registry.GetValue(reginipath, "borderColorB", 0.4));
 
-                gridColorR      = (float)Convert.ToDouble((string)Registry.GetValue(reginipath, "gridColorR", "0.5"));
-                gridColorG      = (float)Convert.ToDouble((string)Registry.GetValue(reginipath, "gridColorG", "0.5"));
-                gridColorB      = (float)Convert.ToDouble((string)Registry.GetValue(reginipath, "gridColorB", "0.5"));
+                gridColorR      = (float)Convert.ToDouble(Registry.GetValue(reginipath, "gridColorR", 0.5));
+                gridColorG      = (float)Convert.ToDouble(Registry.GetValue(reginipath, "gridColorG", 0.5));
+                gridColorB      = (float)Convert.ToDouble(Registry.GetValue(reginipath, "gridColorB", 0.5));
 
-                borderPlaneColorR = (float)Convert.ToDouble((string)Registry.GetValue(reginipath, "borderPlaneColorR", "0.4"));
-                borderPlaneColorG = (float)Convert.ToDouble((string)Registry.GetValue(reginipath, "borderPlaneColorG", "0.4"));
-                borderPlaneColorB = (float)Convert.ToDouble((string)Registry.GetValue(reginipath, "borderPlaneColorB", "0.4"));
-                borderPlaneColorA = (float)Convert.ToDouble((string)Registry.GetValue(reginipath, "borderPlaneColorA", "0.1"));
+                borderPlaneColorR = (float)Convert.ToDouble(Registry.GetValue(reginipath, "borderPlaneColorR", 0.4));
+                borderPlaneColorG = (float)Convert.ToDouble(Registry.GetValue(reginipath, "borderPlaneColorG", 0.4));
+                borderPlaneColorB = (float)Convert.ToDouble(Registry.GetValue(reginipath, "borderPlaneColorB", 0.4));
+                borderPlaneColorA = (float)Convert.ToDouble(Registry.GetValue(reginipath, "borderPlaneColorA", 0.1));
 
-                colorModBrightness = (float)Convert.ToDouble((string)Registry.GetValue(reginipath, "colorModBrightness", "0.5"));
-                colorModContrast = (float)Convert.ToDouble((string)Registry.GetValue(reginipath, "colorModContrast", "0.5"));
+                colorModBrightness = (float)Convert.ToDouble(Registry.GetValue(reginipath, "colorModBrightness", 0.5));
+                colorModContrast = (float)Convert.ToDouble(Registry.GetValue(reginipath, "colorModContrast", 0.5));
 
-                colorModR = (float)Convert.ToDouble((string)Registry.GetValue(reginipath, "colorModR", "0.5"));
-                colorModG = (float)Convert.ToDouble((string)Registry.GetValue(reginipath, "colorModG", "0.5"));
-                colorModB = (float)Convert.ToDouble((string)Registry.GetValue(reginipath, "colorModB", "0.5"));
+                colorModR = (float)Convert.ToDouble(Registry.GetValue(reginipath, "colorModR", 0.5));
+                colorModG = (float)Convert.ToDouble(Registry.GetValue(reginipath, "colorModG", 0.5));
+                colorModB = (float)Convert.ToDouble(Registry.GetValue(reginipath, "colorModB", 0.5));
 
                 bgColorR = PtMath.Clamp(bgColorR,0f, 1f);
                 bgColorG = PtMath.Clamp(bgColorG, 0f, 1f);
@@ -366,12 +366,12 @@ namespace CClouds
                 borderPlaneColorB = PtMath.Clamp(borderPlaneColorB, 0f, 1f);
                 borderPlaneColorA = PtMath.Clamp(borderPlaneColorA, 0f, 1f);
 
-                camX        = (float)Convert.ToDouble((string)Registry.GetValue(reginipath, "camX", 0d));
-                camY        = (float)Convert.ToDouble((string)Registry.GetValue(reginipath, "camY", -16.9));
-                camZ        = (float)Convert.ToDouble((string)Registry.GetValue(reginipath, "camZ", 430.9));
-                camPitch    = (float)Convert.ToDouble((string)Registry.GetValue(reginipath, "camPitch", -24.6));
-                camYaw      = (float)Convert.ToDouble((string)Registry.GetValue(reginipath, "camYaw", 0.0f));
-                camSpeedMulti = (float)Convert.ToDouble((string)Registry.GetValue(reginipath, "camSpeedMulti", 2.0f));
+                camX        = (float)Convert.ToDouble(Registry.GetValue(reginipath, "camX", 0d));
+                camY        = (float)Convert.ToDouble(Registry.GetValue(reginipath, "camY", -16.9));
+                camZ        = (float)Convert.ToDouble(Registry.GetValue(reginipath, "camZ", 430.9));
+                camPitch    = (float)Convert.ToDouble(Registry.GetValue(reginipath, "camPitch", -24.6));
+                camYaw      = (float)Convert.ToDouble(Registry.GetValue(reginipath, "camYaw", 0.0f));
+                camSpeedMulti = (float)Convert.ToDouble(Registry.GetValue(reginipath, "camSpeedMulti", 2.0f));
                 firstStart  = Convert.ToBoolean(Registry.GetValue(reginipath, "firstStart", true));
                 
                 rencentFiles.Clear();
