@@ -354,15 +354,8 @@ namespace CClouds
         {
             ColorEntry[] colors;
             label_palette.Text = System.IO.Path.GetFileName(Config.currentColorLoadingFile);
-            if (ColorEntries.loadfromFile(Config.currentColorLoadingFile, out colors))
-            {
-                ColorEntries.showColorsInListView(ref colors, ref listView_palette, ref imageList_palette);
-            }
-            else
-            {
-                listView_palette.Items.Clear();
-                imageList_palette.Images.Clear();
-            }
+            ColorEntries.loadfromFile(Config.currentColorLoadingFile, out colors);
+            ColorEntries.showColorsInListView(ref colors, ref listView_palette, ref imageList_palette);
         }
 
         private void options_Changed(object sender, EventArgs e)
