@@ -376,11 +376,9 @@ namespace CClouds
         {
             if (!Initialized) { return; }
 
-            int[] fbp = new int[4];
-            int[] screenPlaneDimensions = fbp;
+            int[] screenPlaneDimensions = new int[4];
 
-            byte[] pixelData = new byte[3];
-            byte[] screenPixel = pixelData;
+            byte[] screenPixel = new byte[3];
 
             Gl.glGetIntegerv(Gl.GL_VIEWPORT, screenPlaneDimensions);
             int mouseX = fMouseX - fScreenLeft;
@@ -496,78 +494,78 @@ namespace CClouds
             switch (Config.colorSpace)
             {
                 case ColorSpace.RGB:
-                    t_XMin = colorPosition3D.colorToPosition_RGB(0, (double)0);
-                    t_XMax = colorPosition3D.colorToPosition_RGB(0, (double)1.0);
-                    t_YMin = colorPosition3D.colorToPosition_RGB(1, (double)0);
-                    t_YMax = colorPosition3D.colorToPosition_RGB(1, (double)1.0);
-                    t_ZMin = colorPosition3D.colorToPosition_RGB(2, (double)0);
-                    t_ZMax = colorPosition3D.colorToPosition_RGB(2, (double)1.0);
+                    t_XMin = colorPosition3D.colorToPosition_RGB(0, 0);
+                    t_XMax = colorPosition3D.colorToPosition_RGB(0, 1.0);
+                    t_YMin = colorPosition3D.colorToPosition_RGB(1, 0);
+                    t_YMax = colorPosition3D.colorToPosition_RGB(1, 1.0);
+                    t_ZMin = colorPosition3D.colorToPosition_RGB(2, 0);
+                    t_ZMax = colorPosition3D.colorToPosition_RGB(2, 1.0);
                     break;
 
                 case ColorSpace.HSV:
                     return;
 
                 case ColorSpace.I1I2I3:
-                    t_XMin = colorPosition3D.colorToPosition_I1I2I3(0, (double)(-127.5));
-                    t_XMax = colorPosition3D.colorToPosition_I1I2I3(0, (double)(127.5));
-                    t_YMin = colorPosition3D.colorToPosition_I1I2I3(1, (double)0);
-                    t_YMax = colorPosition3D.colorToPosition_I1I2I3(1, (double)255.0);
-                    t_ZMin = colorPosition3D.colorToPosition_I1I2I3(2, (double)(-127.5));
-                    t_ZMax = colorPosition3D.colorToPosition_I1I2I3(2, (double)(127.5));
+                    t_XMin = colorPosition3D.colorToPosition_I1I2I3(0, -127.5);
+                    t_XMax = colorPosition3D.colorToPosition_I1I2I3(0, 127.5);
+                    t_YMin = colorPosition3D.colorToPosition_I1I2I3(1, 0);
+                    t_YMax = colorPosition3D.colorToPosition_I1I2I3(1, 255.0);
+                    t_ZMin = colorPosition3D.colorToPosition_I1I2I3(2, -127.5);
+                    t_ZMax = colorPosition3D.colorToPosition_I1I2I3(2, 127.5);
                     break;
 
                 case ColorSpace.CIELUV:
-                    t_XMin = colorPosition3D.colorToPosition_LUV(0, (double)(-83.0790023803711));
-                    t_XMax = colorPosition3D.colorToPosition_LUV(0, (double)(175.05299377441406));
-                    t_YMin = colorPosition3D.colorToPosition_LUV(1, (double)0);
-                    t_YMax = colorPosition3D.colorToPosition_LUV(1, (double)100.0);
-                    t_ZMin = colorPosition3D.colorToPosition_LUV(2, (double)(-134.11000061035156));
-                    t_ZMax = colorPosition3D.colorToPosition_LUV(2, (double)(107.4010009765625));
+                    t_XMin = colorPosition3D.colorToPosition_LUV(0, -83.0790023803711);
+                    t_XMax = colorPosition3D.colorToPosition_LUV(0, 175.05299377441406);
+                    t_YMin = colorPosition3D.colorToPosition_LUV(1, 0);
+                    t_YMax = colorPosition3D.colorToPosition_LUV(1, 100.0);
+                    t_ZMin = colorPosition3D.colorToPosition_LUV(2, -134.11000061035156);
+                    t_ZMax = colorPosition3D.colorToPosition_LUV(2, 107.4010009765625);
                     break;
 
                 case ColorSpace.CIELAB:
-                    t_XMin = colorPosition3D.colorToPosition_LAB(0, (double)(-86.18463897705078));
-                    t_XMax = colorPosition3D.colorToPosition_LAB(0, (double)(98.25421905517578));
-                    t_YMin = colorPosition3D.colorToPosition_LAB(1, (double)0);
-                    t_YMax = colorPosition3D.colorToPosition_LAB(1, (double)100);
-                    t_ZMin = colorPosition3D.colorToPosition_LAB(2, (double)(-107.86367797851562));
-                    t_ZMax = colorPosition3D.colorToPosition_LAB(2, (double)(94.48249053955078));
+                    t_XMin = colorPosition3D.colorToPosition_LAB(0, -86.18463897705078);
+                    t_XMax = colorPosition3D.colorToPosition_LAB(0, 98.25421905517578);
+                    t_YMin = colorPosition3D.colorToPosition_LAB(1, 0);
+                    t_YMax = colorPosition3D.colorToPosition_LAB(1, 100);
+                    t_ZMin = colorPosition3D.colorToPosition_LAB(2, -107.86367797851562);
+                    t_ZMax = colorPosition3D.colorToPosition_LAB(2, 94.48249053955078);
                     break;
 
                 case ColorSpace.CIEXYZ:
-                    t_XMin = colorPosition3D.colorToPosition_XYZ(0, (double)(0.0));
-                    t_XMax = colorPosition3D.colorToPosition_XYZ(0, (double)(95.05000305175781));
-                    t_YMin = colorPosition3D.colorToPosition_XYZ(1, (double)(0.0));
-                    t_YMax = colorPosition3D.colorToPosition_XYZ(1, (double)(108.9000015258789));
-                    t_ZMin = colorPosition3D.colorToPosition_XYZ(2, (double)(0.0));
-                    t_ZMax = colorPosition3D.colorToPosition_XYZ(2, (double)(100.0));
+                    t_XMin = colorPosition3D.colorToPosition_XYZ(0, 0.0);
+                    t_XMax = colorPosition3D.colorToPosition_XYZ(0, 95.05000305175781);
+                    t_YMin = colorPosition3D.colorToPosition_XYZ(1, 0.0);
+                    t_YMax = colorPosition3D.colorToPosition_XYZ(1, 108.9000015258789);
+                    t_ZMin = colorPosition3D.colorToPosition_XYZ(2, 0.0);
+                    t_ZMax = colorPosition3D.colorToPosition_XYZ(2, 100.0);
                     break;
 
                 case ColorSpace.CMY:
-                    t_XMin = colorPosition3D.colorToPosition_CMY(0, (double)(0.0));
+                    t_XMin = colorPosition3D.colorToPosition_CMY(0, 0.0);
                     t_XMax = colorPosition3D.colorToPosition_CMY(0, 1.0);
-                    t_YMin = colorPosition3D.colorToPosition_CMY(1, (double)(0.0));
-                    t_YMax = colorPosition3D.colorToPosition_CMY(1, (double)(1.0));
-                    t_ZMin = colorPosition3D.colorToPosition_CMY(2, (double)(0.0));
-                    t_ZMax = colorPosition3D.colorToPosition_CMY(2, (double)(1.0));
+                    t_YMin = colorPosition3D.colorToPosition_CMY(1, 0.0);
+                    t_YMax = colorPosition3D.colorToPosition_CMY(1, 1.0);
+                    t_ZMin = colorPosition3D.colorToPosition_CMY(2, 0.0);
+                    t_ZMax = colorPosition3D.colorToPosition_CMY(2, 1.0);
                     break;
 
                 case ColorSpace.HunterLAB:
-                    t_XMin = colorPosition3D.colorToPosition_HunterLAB(0, (double)(-72.51834106445312));
-                    t_XMax = colorPosition3D.colorToPosition_HunterLAB(0, (double)(104.92066192626953));
-                    t_YMin = colorPosition3D.colorToPosition_HunterLAB(1, (double)0);
-                    t_YMax = colorPosition3D.colorToPosition_HunterLAB(1, (double)100.0);
-                    t_ZMin = colorPosition3D.colorToPosition_HunterLAB(2, (double)(-190.923095703125));
-                    t_ZMax = colorPosition3D.colorToPosition_HunterLAB(2, (double)(58.90047073364258));
+                    t_XMin = colorPosition3D.colorToPosition_HunterLAB(0, -72.51834106445312);
+                    t_XMax = colorPosition3D.colorToPosition_HunterLAB(0, 104.92066192626953);
+                    t_YMin = colorPosition3D.colorToPosition_HunterLAB(1, 0);
+                    t_YMax = colorPosition3D.colorToPosition_HunterLAB(1, 100.0);
+                    t_ZMin = colorPosition3D.colorToPosition_HunterLAB(2, -190.923095703125);
+                    t_ZMax = colorPosition3D.colorToPosition_HunterLAB(2, 58.90047073364258);
                     break;
 
                 case ColorSpace.xyY:
-                    t_XMin = colorPosition3D.colorToPosition_xyY(0, (double)(0.0));
-                    t_XMax = colorPosition3D.colorToPosition_xyY(0, (double)(0.6400700211524963));
-                    t_YMin = colorPosition3D.colorToPosition_xyY(1, (double)(0.0));
-                    t_YMax = colorPosition3D.colorToPosition_xyY(1, (double)100.0);
-                    t_ZMin = colorPosition3D.colorToPosition_xyY(2, (double)(0.0));
-                    t_ZMax = colorPosition3D.colorToPosition_xyY(2, (double)(0.6000000238418579));
+                    t_XMin = colorPosition3D.colorToPosition_xyY(0, 0.0);
+                    t_XMax = colorPosition3D.colorToPosition_xyY(0, 0.6400700211524963);
+                    t_YMin = colorPosition3D.colorToPosition_xyY(1, 0.0);
+                    t_YMax = colorPosition3D.colorToPosition_xyY(1, 100.0);
+                    t_ZMin = colorPosition3D.colorToPosition_xyY(2, 0.0);
+                    t_ZMax = colorPosition3D.colorToPosition_xyY(2, 0.6000000238418579);
                     break;
             }
 
@@ -657,45 +655,45 @@ namespace CClouds
                 case ColorSpace.HSV:
                     Gl.glColor3f(0f, 1f, 0f);
                     Gl.glBegin(Gl.GL_LINES);
-                    Gl.glVertex3f((float)-100, (float)-100, (float)0);
-                    Gl.glVertex3f((float)100, (float)-100, (float)0);
+                    Gl.glVertex3f(-100, -100, 0);
+                    Gl.glVertex3f(100, -100, 0);
                     Gl.glEnd();
 
                     Gl.glColor3f(0f, 0f, 1f);
                     Gl.glBegin(Gl.GL_LINES);
-                    Gl.glVertex3f((float)0, (float)-100, (float)0);
-                    Gl.glVertex3f((float)0, (float)100, (float)0);
+                    Gl.glVertex3f(0, -100, 0);
+                    Gl.glVertex3f(0, 100, 0);
                     Gl.glEnd();
 
                     Gl.glColor3f(1f, 0f, 0f);
                     Gl.glBegin(Gl.GL_LINES);
-                    Gl.glVertex3f((float)0, (float)-100, (float)100);
-                    Gl.glVertex3f((float)0, (float)-100, (float)-100);
+                    Gl.glVertex3f(0, -100, 100);
+                    Gl.glVertex3f(0, -100, -100);
                     Gl.glEnd();
                     Gl.glColor3f(1f, 1f, 1f);
                     break;
 
 
                 case ColorSpace.I1I2I3:
-                    t_YMax = colorPosition3D.colorToPosition_I1I2I3(1, (double)0);
-                    t_XMin = colorPosition3D.colorToPosition_I1I2I3(0, (double)(-127.5));
-                    t_XMax = colorPosition3D.colorToPosition_I1I2I3(0, (double)(127.5));
+                    t_YMax = colorPosition3D.colorToPosition_I1I2I3(1, 0);
+                    t_XMin = colorPosition3D.colorToPosition_I1I2I3(0, -127.5);
+                    t_XMax = colorPosition3D.colorToPosition_I1I2I3(0, 127.5);
                     Gl.glColor3f(0f, 0f, 1f);
                     Gl.glBegin(Gl.GL_LINES);
                     Gl.glVertex3f(t_XMin, t_YMax, 0);
                     Gl.glVertex3f(t_XMax, t_YMax, 0);
                     Gl.glEnd();
 
-                    t_XMin = colorPosition3D.colorToPosition_I1I2I3(1, (double)0);
-                    t_XMax = colorPosition3D.colorToPosition_I1I2I3(1, (double)255.0);
+                    t_XMin = colorPosition3D.colorToPosition_I1I2I3(1, 0);
+                    t_XMax = colorPosition3D.colorToPosition_I1I2I3(1, 255.0);
                     Gl.glColor3f(1f, 0f, 0f);
                     Gl.glBegin(Gl.GL_LINES);
                     Gl.glVertex3f(0, t_XMin, 0);
                     Gl.glVertex3f(0, t_XMax, 0);
                     Gl.glEnd();
 
-                    t_XMin = colorPosition3D.colorToPosition_I1I2I3(2, (double)(-127.5));
-                    t_XMax = colorPosition3D.colorToPosition_I1I2I3(2, (double)(127.5));
+                    t_XMin = colorPosition3D.colorToPosition_I1I2I3(2, -127.5);
+                    t_XMax = colorPosition3D.colorToPosition_I1I2I3(2, 127.5);
                     Gl.glColor3f(0f, 1f, 0f);
                     Gl.glBegin(Gl.GL_LINES);
                     Gl.glVertex3f(0, t_YMax, t_XMin);
@@ -705,9 +703,9 @@ namespace CClouds
                     break;
 
                 case ColorSpace.CIELUV:
-                    t_YMax = colorPosition3D.colorToPosition_LUV(1, (double)0);
-                    t_XMin = colorPosition3D.colorToPosition_LUV(0, (double)(-83.0790023803711));
-                    t_XMax = colorPosition3D.colorToPosition_LUV(0, (double)(175.05299377441406));
+                    t_YMax = colorPosition3D.colorToPosition_LUV(1, 0);
+                    t_XMin = colorPosition3D.colorToPosition_LUV(0, -83.0790023803711);
+                    t_XMax = colorPosition3D.colorToPosition_LUV(0, 175.05299377441406);
                     Gl.glColor3f(0f, 0f, 1f);
                     Gl.glBegin(Gl.GL_LINES);
                     Gl.glVertex3f(t_XMin, t_YMax, 0);
@@ -715,8 +713,8 @@ namespace CClouds
                     Gl.glEnd();
 
 
-                    t_XMin = colorPosition3D.colorToPosition_LUV(1, (double)0);
-                    t_XMax = colorPosition3D.colorToPosition_LUV(1, (double)100.0);
+                    t_XMin = colorPosition3D.colorToPosition_LUV(1, 0);
+                    t_XMax = colorPosition3D.colorToPosition_LUV(1, 100.0);
                     Gl.glColor3f(1f, 0f, 0f);
                     Gl.glBegin(Gl.GL_LINES);
                     Gl.glVertex3f(0, t_XMin, 0);
@@ -724,8 +722,8 @@ namespace CClouds
                     Gl.glEnd();
 
 
-                    t_XMin = colorPosition3D.colorToPosition_LUV(2, (double)(-134.11000061035156));
-                    t_XMax = colorPosition3D.colorToPosition_LUV(2, (double)(107.4010009765625));
+                    t_XMin = colorPosition3D.colorToPosition_LUV(2, -134.11000061035156);
+                    t_XMax = colorPosition3D.colorToPosition_LUV(2, 107.4010009765625);
                     Gl.glColor3f(0f, 1f, 0f);
                     Gl.glBegin(Gl.GL_LINES);
                     Gl.glVertex3f(0, t_YMax, t_XMin);
@@ -736,9 +734,9 @@ namespace CClouds
                     break;
 
                 case ColorSpace.CIELAB:
-                    t_YMax = colorPosition3D.colorToPosition_LAB(1, (double)0);
-                    t_XMin = colorPosition3D.colorToPosition_LAB(0, (double)(-86.18463897705078));
-                    t_XMax = colorPosition3D.colorToPosition_LAB(0, (double)(98.25421905517578));
+                    t_YMax = colorPosition3D.colorToPosition_LAB(1, 0);
+                    t_XMin = colorPosition3D.colorToPosition_LAB(0, -86.18463897705078);
+                    t_XMax = colorPosition3D.colorToPosition_LAB(0, 98.25421905517578);
                     Gl.glColor3f(1f, 0f, 0f);
                     Gl.glBegin(Gl.GL_LINES);
                     Gl.glVertex3f(t_XMin, t_YMax, 0);
@@ -746,8 +744,8 @@ namespace CClouds
                     Gl.glEnd();
 
 
-                    t_XMin = colorPosition3D.colorToPosition_LAB(1, (double)0);
-                    t_XMax = colorPosition3D.colorToPosition_LAB(1, (double)100);
+                    t_XMin = colorPosition3D.colorToPosition_LAB(1, 0);
+                    t_XMax = colorPosition3D.colorToPosition_LAB(1, 100);
                     Gl.glColor3f(0f, 1f, 0f);
                     Gl.glBegin(Gl.GL_LINES);
                     Gl.glVertex3f(0, t_XMin, 0);
@@ -755,8 +753,8 @@ namespace CClouds
                     Gl.glEnd();
 
 
-                    t_XMin = colorPosition3D.colorToPosition_LAB(2, (double)(-107.86367797851562));
-                    t_XMax = colorPosition3D.colorToPosition_LAB(2, (double)(94.48249053955078));
+                    t_XMin = colorPosition3D.colorToPosition_LAB(2, -107.86367797851562);
+                    t_XMax = colorPosition3D.colorToPosition_LAB(2, 94.48249053955078);
                     Gl.glColor3f(0f, 0f, 1f);
                     Gl.glBegin(Gl.GL_LINES);
                     Gl.glVertex3f(0, t_YMax, t_XMin);
@@ -767,12 +765,12 @@ namespace CClouds
                     break;
 
                 case ColorSpace.CIEXYZ:
-                    t_XMin = colorPosition3D.colorToPosition_XYZ(0, (double)(0.0));
-                    t_XMax = colorPosition3D.colorToPosition_XYZ(0, (double)(95.05000305175781));
-                    t_YMax = colorPosition3D.colorToPosition_XYZ(1, (double)(0.0));
-                    t_YMin = colorPosition3D.colorToPosition_XYZ(1, (double)(108.9000015258789));
-                    t_ZMax = colorPosition3D.colorToPosition_XYZ(2, (double)(0.0));
-                    t_ZMin = colorPosition3D.colorToPosition_XYZ(2, (double)(100.0));
+                    t_XMin = colorPosition3D.colorToPosition_XYZ(0, 0.0);
+                    t_XMax = colorPosition3D.colorToPosition_XYZ(0, 95.05000305175781);
+                    t_YMax = colorPosition3D.colorToPosition_XYZ(1, 0.0);
+                    t_YMin = colorPosition3D.colorToPosition_XYZ(1, 108.9000015258789);
+                    t_ZMax = colorPosition3D.colorToPosition_XYZ(2, 0.0);
+                    t_ZMin = colorPosition3D.colorToPosition_XYZ(2, 100.0);
 
                     Gl.glColor3f(0f, 1f, 0f);
                     Gl.glBegin(Gl.GL_LINES);
@@ -795,12 +793,12 @@ namespace CClouds
                     break;
 
                 case ColorSpace.CMY:
-                    t_XMin = colorPosition3D.colorToPosition_CMY(0, (double)(0.0));
+                    t_XMin = colorPosition3D.colorToPosition_CMY(0, 0.0);
                     t_XMax = colorPosition3D.colorToPosition_CMY(0, 1.0);
-                    t_YMax = colorPosition3D.colorToPosition_CMY(1, (double)(0.0));
-                    t_YMin = colorPosition3D.colorToPosition_CMY(1, (double)(1.0));
-                    t_ZMax = colorPosition3D.colorToPosition_CMY(2, (double)(0.0));
-                    t_ZMin = colorPosition3D.colorToPosition_CMY(2, (double)(1.0));
+                    t_YMax = colorPosition3D.colorToPosition_CMY(1, 0.0);
+                    t_YMin = colorPosition3D.colorToPosition_CMY(1, 1.0);
+                    t_ZMax = colorPosition3D.colorToPosition_CMY(2, 0.0);
+                    t_ZMin = colorPosition3D.colorToPosition_CMY(2, 1.0);
 
                     Gl.glColor3f(0f, 1f, 1f);
                     Gl.glBegin(Gl.GL_LINES);
@@ -823,25 +821,25 @@ namespace CClouds
                     break;
 
                 case ColorSpace.HunterLAB:
-                    t_YMax = colorPosition3D.colorToPosition_HunterLAB(1, (double)0);
-                    t_XMin = colorPosition3D.colorToPosition_HunterLAB(0, (double)(-72.51834106445312));
-                    t_XMax = colorPosition3D.colorToPosition_HunterLAB(0, (double)(104.92066192626953));
+                    t_YMax = colorPosition3D.colorToPosition_HunterLAB(1, 0);
+                    t_XMin = colorPosition3D.colorToPosition_HunterLAB(0, -72.51834106445312);
+                    t_XMax = colorPosition3D.colorToPosition_HunterLAB(0, 104.92066192626953);
                     Gl.glColor3f(1f, 0f, 0f);
                     Gl.glBegin(Gl.GL_LINES);
                     Gl.glVertex3f(t_XMin, t_YMax, 0);
                     Gl.glVertex3f(t_XMax, t_YMax, 0);
                     Gl.glEnd();
 
-                    t_XMin = colorPosition3D.colorToPosition_HunterLAB(1, (double)0);
-                    t_XMax = colorPosition3D.colorToPosition_HunterLAB(1, (double)100.0);
+                    t_XMin = colorPosition3D.colorToPosition_HunterLAB(1, 0);
+                    t_XMax = colorPosition3D.colorToPosition_HunterLAB(1, 100.0);
                     Gl.glColor3f(0f, 1f, 0f);
                     Gl.glBegin(Gl.GL_LINES);
                     Gl.glVertex3f(0, t_XMin, 0);
                     Gl.glVertex3f(0, t_XMax, 0);
                     Gl.glEnd();
 
-                    t_XMin = colorPosition3D.colorToPosition_HunterLAB(2, (double)(-190.923095703125));
-                    t_XMax = colorPosition3D.colorToPosition_HunterLAB(2, (double)(58.90047073364258));
+                    t_XMin = colorPosition3D.colorToPosition_HunterLAB(2, -190.923095703125);
+                    t_XMax = colorPosition3D.colorToPosition_HunterLAB(2, 58.90047073364258);
                     Gl.glColor3f(0f, 0f, 1f);
                     Gl.glBegin(Gl.GL_LINES);
                     Gl.glVertex3f(0, t_YMax, t_XMin);
@@ -852,12 +850,12 @@ namespace CClouds
                     break;
 
                 case ColorSpace.xyY:
-                    t_XMin = colorPosition3D.colorToPosition_xyY(0, (double)(0.0));
-                    t_XMax = colorPosition3D.colorToPosition_xyY(0, (double)(0.6400700211524963));
-                    t_YMax = colorPosition3D.colorToPosition_xyY(1, (double)(0.0));
-                    t_YMin = colorPosition3D.colorToPosition_xyY(1, (double)100.0);
-                    t_ZMax = colorPosition3D.colorToPosition_xyY(2, (double)(0.0));
-                    t_ZMin = colorPosition3D.colorToPosition_xyY(2, (double)(0.6000000238418579));
+                    t_XMin = colorPosition3D.colorToPosition_xyY(0, 0.0);
+                    t_XMax = colorPosition3D.colorToPosition_xyY(0, 0.6400700211524963);
+                    t_YMax = colorPosition3D.colorToPosition_xyY(1, 0.0);
+                    t_YMin = colorPosition3D.colorToPosition_xyY(1, 100.0);
+                    t_ZMax = colorPosition3D.colorToPosition_xyY(2, 0.0);
+                    t_ZMin = colorPosition3D.colorToPosition_xyY(2, 0.6000000238418579);
 
                     Gl.glColor3f(0f, 1f, 0f);
                     Gl.glBegin(Gl.GL_LINES);
@@ -964,10 +962,10 @@ namespace CClouds
                     break;
 
                 case ColorSpace.I1I2I3:
-                    t_ymin = colorPosition3D.colorToPosition_I1I2I3(0, (double)(127.5f));
-                    t_ymax = colorPosition3D.colorToPosition_I1I2I3(1, (double)(255.0));
-                    t_zmin = colorPosition3D.colorToPosition_I1I2I3(2, (double)(127.5));
-                    t_ymid = colorPosition3D.colorToPosition_I1I2I3(1, (double)(0.0));
+                    t_ymin = colorPosition3D.colorToPosition_I1I2I3(0, 127.5);
+                    t_ymax = colorPosition3D.colorToPosition_I1I2I3(1, 255.0);
+                    t_zmin = colorPosition3D.colorToPosition_I1I2I3(2, 127.5);
+                    t_ymid = colorPosition3D.colorToPosition_I1I2I3(1, 0.0);
 
                     _currentFont.Print3d(t_ymin + offset, t_ymid, 0, size, "I2", 0, true, true);
                     _currentFont.Print3d(0, t_ymax + offset, 0, size, "I1", 0, true, true);
@@ -975,10 +973,10 @@ namespace CClouds
                     break;
 
                 case ColorSpace.CIELUV:
-                    t_ymin = colorPosition3D.colorToPosition_LUV(0, (double)175.05299377441406);
-                    t_ymax = colorPosition3D.colorToPosition_LUV(1, (double)(100.0));
-                    t_zmin = colorPosition3D.colorToPosition_LUV(2, (double)(107.4010009765625));
-                    t_ymid = colorPosition3D.colorToPosition_LUV(1, (double)(0.0));
+                    t_ymin = colorPosition3D.colorToPosition_LUV(0, 175.05299377441406);
+                    t_ymax = colorPosition3D.colorToPosition_LUV(1, 100.0);
+                    t_zmin = colorPosition3D.colorToPosition_LUV(2, 107.4010009765625);
+                    t_ymid = colorPosition3D.colorToPosition_LUV(1, 0.0);
 
                     _currentFont.Print3d(t_ymin, t_ymid, 0, size, "U*", 0, true, true);
                     _currentFont.Print3d(0, t_ymax + offset, 0, size, "L*", 0, true, true);
@@ -986,10 +984,10 @@ namespace CClouds
                     break;
 
                 case ColorSpace.CIELAB:
-                    t_ymin = colorPosition3D.colorToPosition_LAB(0, (double)(98.25421905517578));
-                    t_ymax = colorPosition3D.colorToPosition_LAB(1, (double)(100));
-                    t_zmin = colorPosition3D.colorToPosition_LAB(2, (double)(94.48249053955078));
-                    t_ymid = colorPosition3D.colorToPosition_LAB(1, (double)(0.0));
+                    t_ymin = colorPosition3D.colorToPosition_LAB(0, 98.25421905517578);
+                    t_ymax = colorPosition3D.colorToPosition_LAB(1, 100);
+                    t_zmin = colorPosition3D.colorToPosition_LAB(2, 94.48249053955078);
+                    t_ymid = colorPosition3D.colorToPosition_LAB(1, 0.0);
 
                     _currentFont.Print3d(t_ymin, t_ymid, 0, size, "a*", 0, true, true);
                     _currentFont.Print3d(0, t_ymax + offset, 0, size, "L*", 0, true, true);
@@ -997,12 +995,12 @@ namespace CClouds
                     break;
 
                 case ColorSpace.CIEXYZ:
-                    t_xmid = colorPosition3D.colorToPosition_XYZ(0, (double)(0.0));
-                    t_ymin = colorPosition3D.colorToPosition_XYZ(0, (double)(95.05000305175781));
-                    t_ymid = colorPosition3D.colorToPosition_XYZ(1, (double)(0.0));
-                    t_ymax = colorPosition3D.colorToPosition_XYZ(1, (double)(108.9000015258789));
-                    t_zmin = colorPosition3D.colorToPosition_XYZ(2, (double)(100.0));
-                    t_zmax = colorPosition3D.colorToPosition_XYZ(2, (double)(0));
+                    t_xmid = colorPosition3D.colorToPosition_XYZ(0, 0.0);
+                    t_ymin = colorPosition3D.colorToPosition_XYZ(0, 95.05000305175781);
+                    t_ymid = colorPosition3D.colorToPosition_XYZ(1, 0.0);
+                    t_ymax = colorPosition3D.colorToPosition_XYZ(1, 108.9000015258789);
+                    t_zmin = colorPosition3D.colorToPosition_XYZ(2, 100.0);
+                    t_zmax = colorPosition3D.colorToPosition_XYZ(2, 0);
 
                     _currentFont.Print3d(t_ymin, t_ymid, t_zmax, size, "X", 0, true, true);
                     _currentFont.Print3d(t_xmid, t_ymax + offset, t_zmax, size, "Z", 0, true, true);
@@ -1023,10 +1021,10 @@ namespace CClouds
                     break;
 
                 case ColorSpace.HunterLAB:
-                    t_ymin = colorPosition3D.colorToPosition_HunterLAB(0, (double)(104.92066192626953));
-                    t_ymax = colorPosition3D.colorToPosition_HunterLAB(1, (double)(100.0));
-                    t_zmin = colorPosition3D.colorToPosition_HunterLAB(2, (double)(58.90047073364258));
-                    t_ymid = colorPosition3D.colorToPosition_HunterLAB(1, (double)(0.0));
+                    t_ymin = colorPosition3D.colorToPosition_HunterLAB(0, 104.92066192626953);
+                    t_ymax = colorPosition3D.colorToPosition_HunterLAB(1, 100.0);
+                    t_zmin = colorPosition3D.colorToPosition_HunterLAB(2, 58.90047073364258);
+                    t_ymid = colorPosition3D.colorToPosition_HunterLAB(1, 0.0);
 
                     _currentFont.Print3d(t_ymin, t_ymid, 0, size, "(H)a", 0, true, true);
                     _currentFont.Print3d(0, t_ymax + offset, 0, size, "(H)L", 0, true, true);
@@ -1035,12 +1033,12 @@ namespace CClouds
                     break;
 
                 case ColorSpace.xyY:
-                    t_xmid = colorPosition3D.colorToPosition_xyY(0, (double)(0.0));
-                    t_ymin = colorPosition3D.colorToPosition_xyY(0, (double)(0.6400700211524963));
-                    t_ymid = colorPosition3D.colorToPosition_xyY(1, (double)(0.0));
-                    t_ymax = colorPosition3D.colorToPosition_xyY(1, (double)100.0);
-                    t_zmin = colorPosition3D.colorToPosition_xyY(2, (double)(0.6000000238418579));
-                    t_zmax = colorPosition3D.colorToPosition_xyY(2, (double)(0.0));
+                    t_xmid = colorPosition3D.colorToPosition_xyY(0, 0.0);
+                    t_ymin = colorPosition3D.colorToPosition_xyY(0, 0.6400700211524963);
+                    t_ymid = colorPosition3D.colorToPosition_xyY(1, 0.0);
+                    t_ymax = colorPosition3D.colorToPosition_xyY(1, 100.0);
+                    t_zmin = colorPosition3D.colorToPosition_xyY(2, 0.6000000238418579);
+                    t_zmax = colorPosition3D.colorToPosition_xyY(2, 0.0);
 
                     _currentFont.Print3d(t_ymin, t_ymid, t_zmax, size, "x", 0, true, true);
                     _currentFont.Print3d(t_xmid, t_ymax + offset, t_zmax, size, "Y", 0, true, true);
@@ -1089,8 +1087,7 @@ namespace CClouds
             }
 
             Gl.glColor3f(1f, 1f, 1f);
-            bool flag3 = Config.showAxis && fAxisDL > 0;
-            if (flag3)
+            if (Config.showAxis && fAxisDL > 0)
             {
                 Gl.glCallList(fAxisDL);
                 if (Config.engineViewMode == EngineViewMode.DualView)
@@ -1122,8 +1119,7 @@ namespace CClouds
             }
 
             Gl.glEnable(Gl.GL_DEPTH_TEST);
-            bool flag4 = Config.showSubGridShape;
-            if (flag4)
+            if (Config.showSubGridShape)
             {
                 Gl.glBlendFunc(Gl.GL_SRC_ALPHA, Gl.GL_ONE_MINUS_SRC_ALPHA);
                 Gl.glEnable(Gl.GL_BLEND);
@@ -1170,7 +1166,7 @@ namespace CClouds
             switch (Config.colorSpace)
             {
                 case ColorSpace.RGB:
-                    gridYPos = colorPosition3D.colorToPosition_RGB(1, (double)0) - 0.25f;
+                    gridYPos = colorPosition3D.colorToPosition_RGB(1, 0) - 0.25f;
 
                     min2 = colorPosition3D.colorToPosition_RGB(0, ((double)min) / 255);
                     max2 = colorPosition3D.colorToPosition_RGB(0, ((double)max) / 255);
@@ -1188,43 +1184,43 @@ namespace CClouds
                     break;
 
                 case ColorSpace.I1I2I3:
-                    gridYPos = colorPosition3D.colorToPosition_I1I2I3(1, (double)0) - 0.25f;
+                    gridYPos = colorPosition3D.colorToPosition_I1I2I3(1, 0) - 0.25f;
 
-                    min2 = colorPosition3D.colorToPosition_I1I2I3(0, (double)min);
-                    max2 = colorPosition3D.colorToPosition_I1I2I3(0, ((double)max));
-                    min3 = colorPosition3D.colorToPosition_I1I2I3(2, ((double)min));
-                    max3 = colorPosition3D.colorToPosition_I1I2I3(2, ((double)max));
+                    min2 = colorPosition3D.colorToPosition_I1I2I3(0, min);
+                    max2 = colorPosition3D.colorToPosition_I1I2I3(0, max);
+                    min3 = colorPosition3D.colorToPosition_I1I2I3(2, min);
+                    max3 = colorPosition3D.colorToPosition_I1I2I3(2, max);
                     break;
 
                 case ColorSpace.CIELUV:
-                    gridYPos = colorPosition3D.colorToPosition_LUV(1, (double)0) - 0.25f;
+                    gridYPos = colorPosition3D.colorToPosition_LUV(1, 0) - 0.25f;
 
-                    min2 = colorPosition3D.colorToPosition_LUV(0, (double)min);
-                    max2 = colorPosition3D.colorToPosition_LUV(0, (double)max);
-                    min3 = colorPosition3D.colorToPosition_LUV(2, (double)min);
-                    max3 = colorPosition3D.colorToPosition_LUV(2, (double)max);
+                    min2 = colorPosition3D.colorToPosition_LUV(0, min);
+                    max2 = colorPosition3D.colorToPosition_LUV(0, max);
+                    min3 = colorPosition3D.colorToPosition_LUV(2, min);
+                    max3 = colorPosition3D.colorToPosition_LUV(2, max);
                     break;
 
                 case ColorSpace.CIELAB:
-                    gridYPos = colorPosition3D.colorToPosition_LAB(1, (double)0) - 0.25f;
+                    gridYPos = colorPosition3D.colorToPosition_LAB(1, 0) - 0.25f;
 
-                    min2 = colorPosition3D.colorToPosition_LAB(0, (double)min);
-                    max2 = colorPosition3D.colorToPosition_LAB(0, (double)max);
-                    min3 = colorPosition3D.colorToPosition_LAB(2, (double)min);
-                    max3 = colorPosition3D.colorToPosition_LAB(2, (double)max);
+                    min2 = colorPosition3D.colorToPosition_LAB(0, min);
+                    max2 = colorPosition3D.colorToPosition_LAB(0, max);
+                    min3 = colorPosition3D.colorToPosition_LAB(2, min);
+                    max3 = colorPosition3D.colorToPosition_LAB(2, max);
                     break;
 
                 case ColorSpace.CIEXYZ:
-                    gridYPos = colorPosition3D.colorToPosition_XYZ(1, (double)0) - 0.25f;
+                    gridYPos = colorPosition3D.colorToPosition_XYZ(1, 0) - 0.25f;
 
-                    min2 = colorPosition3D.colorToPosition_XYZ(0, (double)min);
-                    max2 = colorPosition3D.colorToPosition_XYZ(0, (double)max);
-                    min3 = colorPosition3D.colorToPosition_XYZ(2, (double)min);
-                    max3 = colorPosition3D.colorToPosition_XYZ(2, (double)max);
+                    min2 = colorPosition3D.colorToPosition_XYZ(0, min);
+                    max2 = colorPosition3D.colorToPosition_XYZ(0, max);
+                    min3 = colorPosition3D.colorToPosition_XYZ(2, min);
+                    max3 = colorPosition3D.colorToPosition_XYZ(2, max);
                     break;
 
                 case ColorSpace.CMY:
-                    gridYPos = colorPosition3D.colorToPosition_CMY(1, (double)0) - 0.25f;
+                    gridYPos = colorPosition3D.colorToPosition_CMY(1, 0) - 0.25f;
 
                     min2 = colorPosition3D.colorToPosition_CMY(0, ((double)(min)) / 100.0f);
                     max2 = colorPosition3D.colorToPosition_CMY(0, ((double)(max)) / 100.0f);
@@ -1233,16 +1229,16 @@ namespace CClouds
                     break;
 
                 case ColorSpace.HunterLAB:
-                    gridYPos = colorPosition3D.colorToPosition_HunterLAB(1, (double)0) - 0.25f;
+                    gridYPos = colorPosition3D.colorToPosition_HunterLAB(1, 0) - 0.25f;
 
-                    min2 = colorPosition3D.colorToPosition_HunterLAB(0, (double)min);
-                    max2 = colorPosition3D.colorToPosition_HunterLAB(0, (double)max);
-                    min3 = colorPosition3D.colorToPosition_HunterLAB(2, (double)min);
-                    max3 = colorPosition3D.colorToPosition_HunterLAB(2, (double)max);
+                    min2 = colorPosition3D.colorToPosition_HunterLAB(0, min);
+                    max2 = colorPosition3D.colorToPosition_HunterLAB(0, max);
+                    min3 = colorPosition3D.colorToPosition_HunterLAB(2, min);
+                    max3 = colorPosition3D.colorToPosition_HunterLAB(2, max);
                     break;
 
                 case ColorSpace.xyY:
-                    gridYPos = colorPosition3D.colorToPosition_xyY(1, (double)0) - 0.25f;
+                    gridYPos = colorPosition3D.colorToPosition_xyY(1, 0) - 0.25f;
 
                     min2 = colorPosition3D.colorToPosition_xyY(0, ((double)min) / 100.0f);
                     max2 = colorPosition3D.colorToPosition_xyY(0, ((double)max) / 100.0f);
@@ -1277,22 +1273,22 @@ namespace CClouds
                         linePos = j;
                         break;
                     case ColorSpace.I1I2I3:
-                        linePos = colorPosition3D.colorToPosition_I1I2I3(0, (double)j);
+                        linePos = colorPosition3D.colorToPosition_I1I2I3(0, j);
                         break;
                     case ColorSpace.CIELUV:
-                        linePos = colorPosition3D.colorToPosition_LUV(0, (double)j);
+                        linePos = colorPosition3D.colorToPosition_LUV(0, j);
                         break;
                     case ColorSpace.CIELAB:
-                        linePos = colorPosition3D.colorToPosition_LAB(0, (double)j);
+                        linePos = colorPosition3D.colorToPosition_LAB(0, j);
                         break;
                     case ColorSpace.CIEXYZ:
-                        linePos = colorPosition3D.colorToPosition_XYZ(0, (double)j);
+                        linePos = colorPosition3D.colorToPosition_XYZ(0, j);
                         break;
                     case ColorSpace.CMY:
                         linePos = colorPosition3D.colorToPosition_CMY(0, j / 100.0);
                         break;
                     case ColorSpace.HunterLAB:
-                        linePos = colorPosition3D.colorToPosition_HunterLAB(0, (double)j);
+                        linePos = colorPosition3D.colorToPosition_HunterLAB(0, j);
                         break;
                     case ColorSpace.xyY:
                         linePos = colorPosition3D.colorToPosition_xyY(0, j / 100.0);
@@ -1316,22 +1312,22 @@ namespace CClouds
                         min3 = i;
                         break;
                     case ColorSpace.I1I2I3:
-                        min3 = colorPosition3D.colorToPosition_I1I2I3(2, (double)i);
+                        min3 = colorPosition3D.colorToPosition_I1I2I3(2, i);
                         break;
                     case ColorSpace.CIELUV:
-                        min3 = colorPosition3D.colorToPosition_LUV(2, (double)i);
+                        min3 = colorPosition3D.colorToPosition_LUV(2, i);
                         break;
                     case ColorSpace.CIELAB:
-                        min3 = colorPosition3D.colorToPosition_LAB(2, (double)i);
+                        min3 = colorPosition3D.colorToPosition_LAB(2, i);
                         break;
                     case ColorSpace.CIEXYZ:
-                        min3 = colorPosition3D.colorToPosition_XYZ(2, (double)i);
+                        min3 = colorPosition3D.colorToPosition_XYZ(2, i);
                         break;
                     case ColorSpace.CMY:
                         min3 = colorPosition3D.colorToPosition_CMY(2, i / 100.0);
                         break;
                     case ColorSpace.HunterLAB:
-                        min3 = colorPosition3D.colorToPosition_HunterLAB(2, (double)i);
+                        min3 = colorPosition3D.colorToPosition_HunterLAB(2, i);
                         break;
                     case ColorSpace.xyY:
                         min3 = colorPosition3D.colorToPosition_xyY(2, i / 100.0);
@@ -1354,7 +1350,7 @@ namespace CClouds
 
             if (clearScreen)
             {
-                Gl.glClearColor((float)Config.bgColorR, (float)Config.bgColorG, (float)Config.bgColorB, 1f);
+                Gl.glClearColor(Config.bgColorR, Config.bgColorG, Config.bgColorB, 1f);
                 Gl.glClear(Gl.GL_COLOR_BUFFER_BIT | Gl.GL_DEPTH_BUFFER_BIT | Gl.GL_STENCIL_BUFFER_BIT);
             }
 
@@ -1436,7 +1432,7 @@ namespace CClouds
         {
             CalcFPS(0);
            
-            Gl.glClearColor((float)Config.bgColorR, (float)Config.bgColorG, (float)Config.bgColorB, 1f);
+            Gl.glClearColor(Config.bgColorR, Config.bgColorG, Config.bgColorB, 1f);
             Gl.glClear(Gl.GL_COLOR_BUFFER_BIT | Gl.GL_DEPTH_BUFFER_BIT);
             Gl.glLoadIdentity();
 
@@ -2335,73 +2331,73 @@ namespace CClouds
                     break;
 
                 case ColorSpace.I1I2I3:
-                    v1.x = colorPosition3D.colorToPosition_I1I2I3(0, (double)(-127.5));
-                    v1.y = colorPosition3D.colorToPosition_I1I2I3(1, (double)0);
-                    v1.z = colorPosition3D.colorToPosition_I1I2I3(2, (double)(-127.5));
+                    v1.x = colorPosition3D.colorToPosition_I1I2I3(0, -127.5);
+                    v1.y = colorPosition3D.colorToPosition_I1I2I3(1, 0);
+                    v1.z = colorPosition3D.colorToPosition_I1I2I3(2, -127.5);
 
-                    v2.x = colorPosition3D.colorToPosition_I1I2I3(0, (double)(127.5));
-                    v2.y = colorPosition3D.colorToPosition_I1I2I3(1, (double)255.0);
-                    v2.z = colorPosition3D.colorToPosition_I1I2I3(2, (double)(127.5));
+                    v2.x = colorPosition3D.colorToPosition_I1I2I3(0, 127.5);
+                    v2.y = colorPosition3D.colorToPosition_I1I2I3(1, 255.0);
+                    v2.z = colorPosition3D.colorToPosition_I1I2I3(2, 127.5);
                     break;
 
                 case ColorSpace.CIELUV:
-                    v1.x = colorPosition3D.colorToPosition_LUV(0, (double)(-83.0790023803711));
-                    v1.y = colorPosition3D.colorToPosition_LUV(1, (double)0);
-                    v1.z = colorPosition3D.colorToPosition_LUV(2, (double)(-134.11000061035156));
+                    v1.x = colorPosition3D.colorToPosition_LUV(0, -83.0790023803711);
+                    v1.y = colorPosition3D.colorToPosition_LUV(1, 0);
+                    v1.z = colorPosition3D.colorToPosition_LUV(2, -134.11000061035156);
 
-                    v2.x = colorPosition3D.colorToPosition_LUV(0, (double)(175.05299377441406));
-                    v2.y = colorPosition3D.colorToPosition_LUV(1, (double)100.0);
-                    v2.z = colorPosition3D.colorToPosition_LUV(2, (double)(107.4010009765625));
+                    v2.x = colorPosition3D.colorToPosition_LUV(0, 175.05299377441406);
+                    v2.y = colorPosition3D.colorToPosition_LUV(1, 100.0);
+                    v2.z = colorPosition3D.colorToPosition_LUV(2, 107.4010009765625);
                     break;
 
                 case ColorSpace.CIELAB:
-                    v1.x = colorPosition3D.colorToPosition_LAB(0, (double)(-86.18463897705078));
-                    v1.y = colorPosition3D.colorToPosition_LAB(1, (double)0);
-                    v1.z = colorPosition3D.colorToPosition_LAB(2, (double)(-107.86367797851562));
+                    v1.x = colorPosition3D.colorToPosition_LAB(0, -86.18463897705078);
+                    v1.y = colorPosition3D.colorToPosition_LAB(1, 0);
+                    v1.z = colorPosition3D.colorToPosition_LAB(2, -107.86367797851562);
 
-                    v2.x = colorPosition3D.colorToPosition_LAB(0, (double)(98.25421905517578));
-                    v2.y = colorPosition3D.colorToPosition_LAB(1, (double)100.0);
-                    v2.z = colorPosition3D.colorToPosition_LAB(2, (double)(94.48249053955078));
+                    v2.x = colorPosition3D.colorToPosition_LAB(0, 98.25421905517578);
+                    v2.y = colorPosition3D.colorToPosition_LAB(1, 100.0);
+                    v2.z = colorPosition3D.colorToPosition_LAB(2, 94.48249053955078);
                     break;
 
                 case ColorSpace.CIEXYZ:
-                    v1.x = colorPosition3D.colorToPosition_XYZ(0, (double)(0.0));
-                    v1.y = colorPosition3D.colorToPosition_XYZ(1, (double)(0.0));
-                    v1.z = colorPosition3D.colorToPosition_XYZ(2, (double)(0.0));
+                    v1.x = colorPosition3D.colorToPosition_XYZ(0, 0.0);
+                    v1.y = colorPosition3D.colorToPosition_XYZ(1, 0.0);
+                    v1.z = colorPosition3D.colorToPosition_XYZ(2, 0.0);
 
-                    v2.x = colorPosition3D.colorToPosition_XYZ(0, (double)(95.05000305175781));
-                    v2.y = colorPosition3D.colorToPosition_XYZ(1, (double)(108.9000015258789));
-                    v2.z = colorPosition3D.colorToPosition_XYZ(2, (double)(100.0));
+                    v2.x = colorPosition3D.colorToPosition_XYZ(0, 95.05000305175781);
+                    v2.y = colorPosition3D.colorToPosition_XYZ(1, 108.9000015258789);
+                    v2.z = colorPosition3D.colorToPosition_XYZ(2, 100.0);
                     break;
 
                 case ColorSpace.CMY:
-                    v1.x = colorPosition3D.colorToPosition_CMY(0, (double)(0.0));
-                    v1.y = colorPosition3D.colorToPosition_CMY(1, (double)(0.0));
-                    v1.z = colorPosition3D.colorToPosition_CMY(2, (double)(0.0));
+                    v1.x = colorPosition3D.colorToPosition_CMY(0, 0.0);
+                    v1.y = colorPosition3D.colorToPosition_CMY(1, 0.0);
+                    v1.z = colorPosition3D.colorToPosition_CMY(2, 0.0);
 
                     v2.x = colorPosition3D.colorToPosition_CMY(0, 1.0);
-                    v2.y = colorPosition3D.colorToPosition_CMY(1, (double)(1.0));
-                    v2.z = colorPosition3D.colorToPosition_CMY(2, (double)(1.0));
+                    v2.y = colorPosition3D.colorToPosition_CMY(1, 1.0);
+                    v2.z = colorPosition3D.colorToPosition_CMY(2, 1.0);
                     break;
 
                 case ColorSpace.HunterLAB:
-                    v1.x = colorPosition3D.colorToPosition_HunterLAB(0, (double)(-72.51834106445312));
-                    v1.y = colorPosition3D.colorToPosition_HunterLAB(1, (double)0);
-                    v1.z = colorPosition3D.colorToPosition_HunterLAB(2, (double)(-190.923095703125));
+                    v1.x = colorPosition3D.colorToPosition_HunterLAB(0, -72.51834106445312);
+                    v1.y = colorPosition3D.colorToPosition_HunterLAB(1, 0);
+                    v1.z = colorPosition3D.colorToPosition_HunterLAB(2, -190.923095703125);
 
-                    v2.x = colorPosition3D.colorToPosition_HunterLAB(0, (double)(104.92066192626953));
-                    v2.y = colorPosition3D.colorToPosition_HunterLAB(1, (double)100.0);
-                    v2.z = colorPosition3D.colorToPosition_HunterLAB(2, (double)(58.90047073364258));
+                    v2.x = colorPosition3D.colorToPosition_HunterLAB(0, 104.92066192626953);
+                    v2.y = colorPosition3D.colorToPosition_HunterLAB(1, 100.0);
+                    v2.z = colorPosition3D.colorToPosition_HunterLAB(2, 58.90047073364258);
                     break;
 
                 case ColorSpace.xyY:
-                    v1.x = colorPosition3D.colorToPosition_xyY(0, (double)(0.0));
-                    v1.y = colorPosition3D.colorToPosition_xyY(1, (double)(0.0));
-                    v1.z = colorPosition3D.colorToPosition_xyY(2, (double)(0.0));
+                    v1.x = colorPosition3D.colorToPosition_xyY(0, 0.0);
+                    v1.y = colorPosition3D.colorToPosition_xyY(1, 0.0);
+                    v1.z = colorPosition3D.colorToPosition_xyY(2, 0.0);
 
-                    v2.x = colorPosition3D.colorToPosition_xyY(0, (double)(0.6400700211524963));
-                    v2.y = colorPosition3D.colorToPosition_xyY(1, (double)100.0);
-                    v2.z = colorPosition3D.colorToPosition_xyY(2, (double)(0.6000000238418579));
+                    v2.x = colorPosition3D.colorToPosition_xyY(0, 0.6400700211524963);
+                    v2.y = colorPosition3D.colorToPosition_xyY(1, 100.0);
+                    v2.z = colorPosition3D.colorToPosition_xyY(2, 0.6000000238418579);
                     break;
             }
 
@@ -2609,8 +2605,7 @@ namespace CClouds
         /// <param name="bmp">returns a bitmap</param>
         public static void getScreen(out Bitmap bmp)
         {
-            int[] fbp = new int[4];
-            int[] viewport = fbp;
+            int[] viewport = new int[4];
             Gl.glGetIntegerv(Gl.GL_VIEWPORT, viewport);
             int width = viewport[2];
             int height = viewport[3];
