@@ -697,16 +697,14 @@ namespace CClouds
 					_shaderPostProcess.SetUniform1f("colorModB", Config.colorModB);
 				}
 
-				RenderEngine.CurrentFBO.BindAndActivateTexture(33984);
-				int width1 = panel2.Width;
-				int height1 = panel2.Height;
+				RenderEngine.CurrentFBO.BindAndActivateTexture(Gl.GL_TEXTURE0);
 				Gl.glBegin(Gl.GL_QUADS); 
 					Gl.glTexCoord2f(0.0f, 0.0f); Gl.glVertex2i(0,0);
-					Gl.glTexCoord2f(1.0f, 0.0f); Gl.glVertex2i(width1, 0);
-					Gl.glTexCoord2f(1.0f, 1.0f); Gl.glVertex2i(width1, height1);
-					Gl.glTexCoord2f(0.0f, 1.0f); Gl.glVertex2i(0, height1);
+					Gl.glTexCoord2f(1.0f, 0.0f); Gl.glVertex2i(panel2.Width, 0);
+					Gl.glTexCoord2f(1.0f, 1.0f); Gl.glVertex2i(panel2.Width, panel2.Height);
+					Gl.glTexCoord2f(0.0f, 1.0f); Gl.glVertex2i(0, panel2.Height);
 				Gl.glEnd();
-				PtFBO.UnBindAndDeactivateTexture(33984);
+				PtFBO.UnBindAndDeactivateTexture(Gl.GL_TEXTURE0);
 
 				if (modified)
 					_shaderPostProcess.DeActivate();
@@ -744,14 +742,14 @@ namespace CClouds
 
 			RenderEngine.CurrentFBO.CreateBuffer(fbo, true);
 
-			byte[] a1 = fbo.GetTextureData();
+			byte[] data = fbo.GetTextureData();
 
-			int size1 = a1.Length / 4;
-			for (int i = 0; i < size1; i++)
+			int size = data.Length / 4;
+			for (int i = 0; i < size; i++)
 			{
-				_formMaster.fNonCompressedPixels.pixels[0 + 3 * i] = a1[0 + 4 * i];
-				_formMaster.fNonCompressedPixels.pixels[1 + 3 * i] = a1[1 + 4 * i];
-				_formMaster.fNonCompressedPixels.pixels[2 + 3 * i] = a1[2 + 4 * i];
+				_formMaster.fNonCompressedPixels.pixels[0 + 3 * i] = data[0 + 4 * i];
+				_formMaster.fNonCompressedPixels.pixels[1 + 3 * i] = data[1 + 4 * i];
+				_formMaster.fNonCompressedPixels.pixels[2 + 3 * i] = data[2 + 4 * i];
 			}
 			fbo.ReleaseBuffer();
 			fbo = null;
@@ -765,22 +763,22 @@ namespace CClouds
 			width = 128;
 			height = 128;
 
-			double r1 = (double)_formMaster.ImageWidth / (double)128;
-			double r2 = (double)_formMaster.ImageHeight / (double)128;
+			double r1 = (double)_formMaster.ImageWidth / 128;
+			double r2 = (double)_formMaster.ImageHeight / 128;
 			if (r1 > r2)
 				height = (int)((double)_formMaster.ImageHeight / r1);
 			else
 				width = (int)((double)_formMaster.ImageWidth / r2);
 
 			PtFBO fbo = new PtFBO();
-			fbo.CreateBuffer(width, height, (int)Gl.GL_RGB8, (int)Gl.GL_BGRA, (int)Gl.GL_LINEAR, (int)Gl.GL_LINEAR);
+			fbo.CreateBuffer(width, height, Gl.GL_RGB8, Gl.GL_BGRA, Gl.GL_LINEAR, Gl.GL_LINEAR);
 
 			fbo.CopyTexture(RenderEngine.CurrentFBO, true);
 
-			byte[] array1 = fbo.GetTextureData();
+			byte[] data = fbo.GetTextureData();
 			fbo.ReleaseBuffer();
 			fbo = null;
-			return array1;
+			return data;
 		}
 
 		/// <summary>
@@ -812,16 +810,16 @@ namespace CClouds
 					y = RenderEngine.CurrentFBO.Height;
 					break;
 				case 4: //Zoom 50%
-					x = (int)((float)RenderEngine.CurrentFBO.Width / (float)2);
-					y = (int)((float)RenderEngine.CurrentFBO.Height / (float)2);
+					x = (int)((float)RenderEngine.CurrentFBO.Width / 2);
+					y = (int)((float)RenderEngine.CurrentFBO.Height / 2);
 					break;
 				case 5: //Zoom 25%
-					x = (int)((float)RenderEngine.CurrentFBO.Width / (float)4);
-					y = (int)((float)RenderEngine.CurrentFBO.Height / (float)4);
+					x = (int)((float)RenderEngine.CurrentFBO.Width / 4);
+					y = (int)((float)RenderEngine.CurrentFBO.Height / 4);
 					break;
 				case 6: //Zoom 12.5%
-					x = (int)((float)RenderEngine.CurrentFBO.Width / (float)8);
-					y = (int)((float)RenderEngine.CurrentFBO.Height / (float)8);
+					x = (int)((float)RenderEngine.CurrentFBO.Width / 8);
+					y = (int)((float)RenderEngine.CurrentFBO.Height / 8);
 					break;
 				case 7: //Fit Window
 					x = panel1.Width;
@@ -830,15 +828,15 @@ namespace CClouds
 					float r = (float)panel1.Width / (float)RenderEngine.CurrentFBO.Width;
 					float s = (float)panel1.Height / (float)RenderEngine.CurrentFBO.Height;
 					if (r < s)
-						y = (int)Math.Round((double)(RenderEngine.CurrentFBO.Height * r));
+						y = (int)Math.Round(RenderEngine.CurrentFBO.Height * r);
 					else
-						x = (int)Math.Round((double)(RenderEngine.CurrentFBO.Width * s));
+						x = (int)Math.Round(RenderEngine.CurrentFBO.Width * s);
 					break;
 				case 8:	//Fit Width
 					x = panel1.Width - 30;
 					float q = (float)RenderEngine.CurrentFBO.Width / (float)RenderEngine.CurrentFBO.Height;
 					if (q != 0.0f)
-						y = (int)Math.Round((double)(x / q));
+						y = (int)Math.Round(x / q);
 					else
 						y = x;
 					break;
@@ -1056,10 +1054,10 @@ namespace CClouds
 				Config.lastSaveBitmapDir = System.IO.Path.GetDirectoryName(saveFileDialog1.FileName);
 				Config.lastSaveBitmapFile = saveFileDialog1.FileName;
 
-				byte[] array = RenderEngine.CurrentFBO.GetTextureData();
-				if (array == null)
+				byte[] data = RenderEngine.CurrentFBO.GetTextureData();
+				if (data == null)
 					return;
-				System.Drawing.Bitmap pic = PtBitmap.ArrayToBitmap32(array, 32, RenderEngine.CurrentFBO.Width, RenderEngine.CurrentFBO.Height);
+				System.Drawing.Bitmap pic = PtBitmap.ArrayToBitmap32(data, 32, RenderEngine.CurrentFBO.Width, RenderEngine.CurrentFBO.Height);
 				string ending = System.IO.Path.GetExtension(saveFileDialog1.FileName).ToLower();
 				if (ending.Equals(".bmp")) 
 					pic.Save(saveFileDialog1.FileName, System.Drawing.Imaging.ImageFormat.Bmp);
@@ -1417,11 +1415,11 @@ namespace CClouds
 			}
 
 			SolidBrush sb = new SolidBrush(Color.White);
-			g.FillRectangle(sb, new Rectangle((int)((float)v * ((float)pic.Width - 5)), 0, 3, pic.Height));
+			g.FillRectangle(sb, new Rectangle((int)(v * ((float)pic.Width - 5)), 0, 3, pic.Height));
 
 			p.Color = Color.Black;
-			g.DrawLine(p, (int)((float)v * ((float)pic.Width - 5)) - 1, 0, (int)((float)v * ((float)pic.Width - 5)) - 1, pic.Height - 1);
-			g.DrawLine(p, (int)((float)v * ((float)pic.Width - 5)) + 3, 0, (int)((float)v * ((float)pic.Width - 5)) + 3, pic.Height - 1);
+			g.DrawLine(p, (int)(v * ((float)pic.Width - 5)) - 1, 0, (int)(v * ((float)pic.Width - 5)) - 1, pic.Height - 1);
+			g.DrawLine(p, (int)(v * ((float)pic.Width - 5)) + 3, 0, (int)(v * ((float)pic.Width - 5)) + 3, pic.Height - 1);
 			
 			sb.Dispose();
 			p.Dispose();

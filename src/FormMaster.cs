@@ -120,7 +120,7 @@ namespace CClouds
 		public int ImageHeight;
 		public System.Drawing.Bitmap FullSizeBmp;
         public string CurrentFile = "";
-		public int[] fIdentIdices;
+		public int[] fIdentIndices;
 		public Powertek.Imaging.PtColorClustererRGB clusterer = new Powertek.Imaging.PtColorClustererRGB();
 		public FormToolWin1 toolWin;
 		public FormLoad loadWin;
@@ -1350,18 +1350,18 @@ namespace CClouds
 		private void AddRecentFile()
 		{
 			int counter = 0;
-			bool isRencentFile = false;
+			bool isRecentFile = false;
 			foreach (string entry in Config.rencentFiles)
 			{
 				if (Config.lastFile.Equals(entry))
 				{
-					isRencentFile = true;
+					isRecentFile = true;
 					break;
 				}
 				counter++;
 			}
 
-			if (isRencentFile)
+			if (isRecentFile)
 			{
 				Config.rencentFiles.RemoveAt(counter);
 				recentFilesToolStripMenuItem.DropDownItems.RemoveAt(counter);
@@ -1410,7 +1410,7 @@ namespace CClouds
                     FullSizeBmp = null;
                     fNonCompressedPixels = null;
                     fCompressedPixels = null;
-                    fIdentIdices = null;
+                    fIdentIndices = null;
                     fResizedOrgPixels = null;
                     clearCompare();
                     clearUndo();
@@ -2031,17 +2031,17 @@ namespace CClouds
                     for (i = 0; i < pixels; i++)
                     {
                         W = 3 * i;
-                        j = this.fIdentIdices[W] / 3;
+                        j = this.fIdentIndices[W] / 3;
                         p = 4 * i;
-                        if (!ps.particles[j].Visible && fNonCompressedPixels.pixels[W] == fCompressedPixels.pixels[fIdentIdices[W]] && fNonCompressedPixels.pixels[W + 1] == fCompressedPixels.pixels[fIdentIdices[W + 1]] && fNonCompressedPixels.pixels[W + 2] == fCompressedPixels.pixels[fIdentIdices[W + 2]])
+                        if (!ps.particles[j].Visible && fNonCompressedPixels.pixels[W] == fCompressedPixels.pixels[fIdentIndices[W]] && fNonCompressedPixels.pixels[W + 1] == fCompressedPixels.pixels[fIdentIndices[W + 1]] && fNonCompressedPixels.pixels[W + 2] == fCompressedPixels.pixels[fIdentIndices[W + 2]])
                         {
                             rgbBytes[p] = (rgbBytes[p + 1] = (rgbBytes[p + 2] = (byte) 0));
                         }
                         else
                         {
-                            rgbBytes[p] = fClusterPixels.pixels[fIdentIdices[W]];
-                            rgbBytes[p + 1] = fClusterPixels.pixels[fIdentIdices[W + 1]];
-                            rgbBytes[p + 2] = fClusterPixels.pixels[fIdentIdices[W + 2]];
+                            rgbBytes[p] = fClusterPixels.pixels[fIdentIndices[W]];
+                            rgbBytes[p + 1] = fClusterPixels.pixels[fIdentIndices[W + 1]];
+                            rgbBytes[p + 2] = fClusterPixels.pixels[fIdentIndices[W + 2]];
                         }
                     }
                 }
@@ -2052,9 +2052,9 @@ namespace CClouds
                     for (a = 0; a < pixels; a++)
                     {
                         W = 3 * a;
-                        j = this.fIdentIdices[W] / 3;
+                        j = this.fIdentIndices[W] / 3;
                         p = 4 * a;
-                        if (!ps.particles[j].Visible && fNonCompressedPixels.pixels[W] == fCompressedPixels.pixels[fIdentIdices[W]] && fNonCompressedPixels.pixels[W + 1] == fCompressedPixels.pixels[fIdentIdices[W + 1]] && fNonCompressedPixels.pixels[W + 2] == fCompressedPixels.pixels[fIdentIdices[W + 2]])
+                        if (!ps.particles[j].Visible && fNonCompressedPixels.pixels[W] == fCompressedPixels.pixels[fIdentIndices[W]] && fNonCompressedPixels.pixels[W + 1] == fCompressedPixels.pixels[fIdentIndices[W + 1]] && fNonCompressedPixels.pixels[W + 2] == fCompressedPixels.pixels[fIdentIndices[W + 2]])
                         {
                             rgbBytes[p] = (rgbBytes[p + 1] = (rgbBytes[p + 2] = (byte) 0));
                         }
@@ -2960,7 +2960,7 @@ namespace CClouds
 			this.fNonCompressedPixels = this.fResizedOrgPixels.Clone() as ByteArraySet;
 			if (Config.removeIdenticalColors)
 			{
-				PtColorArray.ShrinkColors(this.fNonCompressedPixels.pixels, out this.fCompressedPixels.pixels, out this.fIdentIdices);
+				PtColorArray.ShrinkColors(this.fNonCompressedPixels.pixels, out this.fCompressedPixels.pixels, out this.fIdentIndices);
 			}
 			if (Config.removeIdenticalColors)
 			{
@@ -3057,7 +3057,7 @@ namespace CClouds
 				{
 					RenderEngine.renderProgress(60, "   Shrinking Colors...", true);
 					Application.DoEvents();
-					PtColorArray.ShrinkColors(this.fNonCompressedPixels.pixels, out this.fCompressedPixels.pixels, out this.fIdentIdices);
+					PtColorArray.ShrinkColors(this.fNonCompressedPixels.pixels, out this.fCompressedPixels.pixels, out this.fIdentIndices);
 				}
 				Application.DoEvents();
 				if(loadCancel) 

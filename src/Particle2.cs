@@ -42,8 +42,10 @@ namespace CClouds
         {
             _color.Init(colorX, colorY, colorZ);
 
-            if ((_color.x == 10) && (_color.y == 10) && (_color.z == 11)) 
-                _color.z = 10;
+            if ((_color.x == Config.selectionBGColor[0]) &&
+                (_color.y == Config.selectionBGColor[1]) &&
+                (_color.z == Config.selectionBGColor[2]))
+                _color.z = (byte)(Config.selectionBGColor[2]-1);
 
             fVisible = true;
             fSelected = false;
@@ -140,7 +142,7 @@ namespace CClouds
             _position.z = colorPosition3D.colorToPosition_xyY(2, y);
         }
 
-        public void setColorModel(ColorSpace colorModel, float curentParticleSize)
+        public void setColorModel(ColorSpace colorModel, float currentParticleSize)
         {
             if (colorModel != fColorModel)
             {
@@ -148,7 +150,7 @@ namespace CClouds
                 switch (colorModel)
                 {
                     case ColorSpace.RGB:
-                        calcPositionRGB(curentParticleSize);
+                        calcPositionRGB(currentParticleSize);
                         break;
 
                     case ColorSpace.HSV:

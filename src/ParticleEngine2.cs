@@ -37,13 +37,13 @@ namespace CClouds
 
 			try
 			{
-				ps.NumParticles = (int)(pixels.Length/3);
+				ps.NumParticles = pixels.Length/3;
 
 				ps.particles = new Particle2[ps.NumParticles];
 
 				for (int i=0; i < pixels.Length; i+=3)
 				{
-					int pi = (int)(i/3);
+					int pi = i/3;
 					ps.particles[pi] = new Particle2();
 					ps.particles[pi].init(pixels[i+2], pixels[i+1], pixels[i]);
 				}
@@ -78,13 +78,13 @@ namespace CClouds
 
 			try
 			{
-				ps.NumParticles = (int)(pixels.Length/3);
+				ps.NumParticles = pixels.Length/3;
 
 				ps.particles = new Particle2[ps.NumParticles];
 
 				for (int i=0; i < pixels.Length; i+=3)
 				{
-					int pi = (int)(i/3);
+					int pi = i/3;
 
 					byte cb;
 					byte cg;
@@ -1684,7 +1684,7 @@ namespace CClouds
 			}
 
 			float[] allVertices = new float[visParticles * verticesPerSphere];
-			float[] enfOfSphere = new float[visParticles * verticesPerSphere];
+			float[] allColors = new float[visParticles * verticesPerSphere];
 
 			ps.TriangleCount = visParticles * sphereParts * sphereParts * 2;
 
@@ -1703,9 +1703,9 @@ namespace CClouds
 
 					for (int s=0; s < vertices.Length; s+=3)
 					{
-						enfOfSphere[vi+s] = ps.particles[j].RGBColorX;
-						enfOfSphere[vi+s+1] = ps.particles[j].RGBColorY;
-						enfOfSphere[vi+s+2] = ps.particles[j].RGBColorZ;
+						allColors[vi+s] = ps.particles[j].RGBColorX;
+						allColors[vi+s+1] = ps.particles[j].RGBColorY;
+						allColors[vi+s+2] = ps.particles[j].RGBColorZ;
 					}
 					
 					vi+=verticesPerSphere;
@@ -1739,7 +1739,7 @@ namespace CClouds
 			ps.fVBO.CreateBuffer(VBOType.ARRAY_BUFFER, VBOUsage.STATIC_DRAW, ref allVertices, 3);
 
 			ps.fVBOColor = new PtVBO();
-			ps.fVBOColor.CreateBuffer(VBOType.COLOR_ARRAY, VBOUsage.STATIC_DRAW, ref enfOfSphere, 3);
+			ps.fVBOColor.CreateBuffer(VBOType.COLOR_ARRAY, VBOUsage.STATIC_DRAW, ref allColors, 3);
 
 		}
 

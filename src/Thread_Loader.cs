@@ -182,7 +182,7 @@ namespace CClouds
                     case 5:
                         _formMaster.Invoke(_delegateThrdProgress, 40, "   Color Clustering...", true);
                         _formMaster.clusterer.Init(ref tmpPixels.pixels, currentBmp.Width, currentBmp.Height);
-                        _formMaster.clusterer.Calculate((int)Config.numClusterColors,
+                        _formMaster.clusterer.Calculate(Config.numClusterColors,
                                             250, Config.clusterHPass_Load, Config.clusterHAssign_Load, true, ref tmpPixels.pixels);
                         break;
 
@@ -250,11 +250,11 @@ namespace CClouds
 
                 if (identIndices != null)
                 {
-                    _formMaster.fIdentIdices = identIndices.Clone() as int[];
+                    _formMaster.fIdentIndices = identIndices.Clone() as int[];
                 }
                 else
                 {
-                    _formMaster.fIdentIdices = null;
+                    _formMaster.fIdentIndices = null;
                 }
 
                 if (currentBmp != _currentBmp) currentBmp.Dispose();

@@ -26,7 +26,7 @@ namespace CClouds
             g.DrawLine(Pens.Black, Config.offsetLeft, height - Config.offsetTop, Config.offsetLeft, Config.offsetTop);
 
             int yCoord;
-            float blaw;
+            float share;
             if (fullDraw)
             {
                 int height2 = bmp.Height - Config.offsetTop - Config.offsetLower;
@@ -38,8 +38,8 @@ namespace CClouds
                 {
                     for (int i = 0; i < data.Length; i++)
                     {
-                        blaw = (float)data[i].count / (float)maxCount;
-                        int height3 = (int)Math.Round((double)(height2 * blaw));
+                        share = (float)data[i].count / (float)maxCount;
+                        int height3 = (int)Math.Round((double)(height2 * share));
                         if (height3 == 0) height3 = 1;
 
                         if (equalHeight) yCoord = 0; else yCoord = height2 - height3;
@@ -52,8 +52,8 @@ namespace CClouds
                 {
                     for (int j = 0; j < data.Length; j++)
                     {
-                        blaw = (float)data[j].count / (float)maxCount;
-                        int height3 = (int)Math.Round((double)(height2 * blaw));
+                        share = (float)data[j].count / (float)maxCount;
+                        int height3 = (int)Math.Round((double)(height2 * share));
                         if (height3 == 0) height3 = 1;
 
                         if (equalHeight) yCoord = 0; else yCoord = height2 - height3;
@@ -95,8 +95,8 @@ namespace CClouds
 
             Graphics g = Graphics.FromImage(bmp);
             g.Clear(SystemColors.ControlDark);
-            g.DrawLine(Pens.Black, 40, height - 40, width - 40, height - 40);
-            g.DrawLine(Pens.Black, 40, height - 40, 40, 40);
+            g.DrawLine(Pens.Black, Config.offsetLeft, height - Config.offsetTop, width - 40, height - Config.offsetLower);
+            g.DrawLine(Pens.Black, Config.offsetLeft, height - Config.offsetTop, Config.offsetLeft, Config.offsetTop);
 
             Font f2 = new Font("Arial", 10.0f);
             Brush b2 = new SolidBrush(Color.Black);
