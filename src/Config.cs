@@ -151,7 +151,7 @@ namespace CClouds
 
         public static int widthMulti  = 0;
 
-        public static List<string> rencentFiles = new List<string>();
+        public static List<string> recentFiles = new List<string>();
 
         public static RenderMode            renderMode = RenderMode.VBO;
         public static InterpolationMode     imageInterpolation = InterpolationMode.NearestNeighbor;
@@ -374,12 +374,12 @@ namespace CClouds
                 camSpeedMulti = (float)Convert.ToDouble(Registry.GetValue(reginipath, "camSpeedMulti", 2.0f));
                 firstStart  = Convert.ToBoolean(Registry.GetValue(reginipath, "firstStart", true));
                 
-                rencentFiles.Clear();
+                recentFiles.Clear();
 
                 for (i=0; i< 10; i++)
                 {
                     tmstr = (string)Registry.GetValue(reginipath, "rencentFiles_" + i.ToString(), "");
-                    if ((tmstr.Length > 0)&&File.Exists(tmstr)) rencentFiles.Add(tmstr);
+                    if ((tmstr.Length > 0)&&File.Exists(tmstr)) recentFiles.Add(tmstr);
                 }
             }
             catch{} 
@@ -491,12 +491,12 @@ namespace CClouds
                 Registry.SetValue(reginipath, "clusterHAssign_Load"      , clusterHAssign_Load);
                 Registry.SetValue(reginipath, "clusterHAssign"           , clusterHAssign);
 
-                Registry.SetValue(reginipath, "colorModBrightness"     , (double)0.5f);
-                Registry.SetValue(reginipath, "colorModContrast"     , (double)0.5f);
+                Registry.SetValue(reginipath, "colorModBrightness"     , 0.5);
+                Registry.SetValue(reginipath, "colorModContrast"     , 0.5);
 
-                Registry.SetValue(reginipath, "colorModR"     , (double)0.5f);
-                Registry.SetValue(reginipath, "colorModG"     , (double)0.5f);
-                Registry.SetValue(reginipath, "colorModB"     , (double)0.5f);
+                Registry.SetValue(reginipath, "colorModR"     , 0.5);
+                Registry.SetValue(reginipath, "colorModG"     , 0.5);
+                Registry.SetValue(reginipath, "colorModB"     , 0.5);
 
                 switch (renderMode)
                 {
@@ -551,9 +551,9 @@ namespace CClouds
                 
                 for (i=0; i< 10; i++)
                 {
-                    if (i < rencentFiles.Count)
+                    if (i < recentFiles.Count)
                     {
-                       Registry.SetValue(reginipath, "rencentFiles_" + i.ToString(), rencentFiles[i]);
+                       Registry.SetValue(reginipath, "rencentFiles_" + i.ToString(), recentFiles[i]);
                     }
                     else
                     {

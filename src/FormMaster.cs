@@ -1336,14 +1336,14 @@ namespace CClouds
 				WindowState = FormWindowState.Normal;
 			
 			// Recent Files
-			foreach (string entry in Config.rencentFiles)
+			foreach (string entry in Config.recentFiles)
 			{
-				ToolStripMenuItem mnuRecFent = new ToolStripMenuItem();
-				mnuRecFent.Name = "toolStripMenuItemRencentFile" +  Path.GetFileName(entry);
-				mnuRecFent.Text =  Path.GetFileName(entry);
-				mnuRecFent.Tag = entry;
-				mnuRecFent.Click += new EventHandler(RecentFilesToolStripMenuItemClick);
-				recentFilesToolStripMenuItem.DropDownItems.Add(mnuRecFent);
+				ToolStripMenuItem mnuRecentFile = new ToolStripMenuItem();
+				mnuRecentFile.Name = "toolStripMenuItemRencentFile" +  Path.GetFileName(entry);
+				mnuRecentFile.Text =  Path.GetFileName(entry);
+				mnuRecentFile.Tag = entry;
+				mnuRecentFile.Click += new EventHandler(RecentFilesToolStripMenuItemClick);
+				recentFilesToolStripMenuItem.DropDownItems.Add(mnuRecentFile);
 			}
 		}
 
@@ -1351,7 +1351,7 @@ namespace CClouds
 		{
 			int counter = 0;
 			bool isRecentFile = false;
-			foreach (string entry in Config.rencentFiles)
+			foreach (string entry in Config.recentFiles)
 			{
 				if (Config.lastFile.Equals(entry))
 				{
@@ -1363,17 +1363,17 @@ namespace CClouds
 
 			if (isRecentFile)
 			{
-				Config.rencentFiles.RemoveAt(counter);
+				Config.recentFiles.RemoveAt(counter);
 				recentFilesToolStripMenuItem.DropDownItems.RemoveAt(counter);
 			}
 
-			Config.rencentFiles.Insert(0, Config.lastFile);
-			ToolStripMenuItem mnuRecFent = new ToolStripMenuItem();
-			mnuRecFent.Name = "toolStripMenuItemRencentFile" + Path.GetFileName(Config.lastFile);
-			mnuRecFent.Text = Path.GetFileName(Config.lastFile);
-			mnuRecFent.Tag = Config.lastFile;
-			mnuRecFent.Click += new EventHandler(RecentFilesToolStripMenuItemClick);
-			recentFilesToolStripMenuItem.DropDownItems.Insert(0, mnuRecFent);
+			Config.recentFiles.Insert(0, Config.lastFile);
+			ToolStripMenuItem mnuRecentFile = new ToolStripMenuItem();
+			mnuRecentFile.Name = "toolStripMenuItemRencentFile" + Path.GetFileName(Config.lastFile);
+			mnuRecentFile.Text = Path.GetFileName(Config.lastFile);
+			mnuRecentFile.Tag = Config.lastFile;
+			mnuRecentFile.Click += new EventHandler(RecentFilesToolStripMenuItemClick);
+			recentFilesToolStripMenuItem.DropDownItems.Insert(0, mnuRecentFile);
 		}
 
 		void RecentFilesToolStripMenuItemClick(object sender, EventArgs e)
@@ -2013,12 +2013,10 @@ namespace CClouds
             if (ps.particles == null) return;
             if (ps.particles.Length == 0) return;
             byte[] rgbBytes = null;
-            int W;
+            int src;
             int pixels;
             int i;
-            int p;
-            int a;
-            int o;
+            int dst;
             int j;
 
             if (Config.removeIdenticalColors)
@@ -2030,18 +2028,18 @@ namespace CClouds
                     rgbBytes = new byte[pixels * 4];
                     for (i = 0; i < pixels; i++)
                     {
-                        W = 3 * i;
-                        j = this.fIdentIndices[W] / 3;
-                        p = 4 * i;
-                        if (!ps.particles[j].Visible && fNonCompressedPixels.pixels[W] == fCompressedPixels.pixels[fIdentIndices[W]] && fNonCompressedPixels.pixels[W + 1] == fCompressedPixels.pixels[fIdentIndices[W + 1]] && fNonCompressedPixels.pixels[W + 2] == fCompressedPixels.pixels[fIdentIndices[W + 2]])
+                        src = 3 * i;
+                        j = this.fIdentIndices[src] / 3;
+                        dst = 4 * i;
+                        if (!ps.particles[j].Visible && fNonCompressedPixels.pixels[src] == fCompressedPixels.pixels[fIdentIndices[src]] && fNonCompressedPixels.pixels[src + 1] == fCompressedPixels.pixels[fIdentIndices[src + 1]] && fNonCompressedPixels.pixels[src + 2] == fCompressedPixels.pixels[fIdentIndices[src + 2]])
                         {
-                            rgbBytes[p] = (rgbBytes[p + 1] = (rgbBytes[p + 2] = (byte) 0));
+                            rgbBytes[dst] = rgbBytes[dst + 1] = rgbBytes[dst + 2] = 0;
                         }
                         else
                         {
-                            rgbBytes[p] = fClusterPixels.pixels[fIdentIndices[W]];
-                            rgbBytes[p + 1] = fClusterPixels.pixels[fIdentIndices[W + 1]];
-                            rgbBytes[p + 2] = fClusterPixels.pixels[fIdentIndices[W + 2]];
+                            rgbBytes[dst] = fClusterPixels.pixels[fIdentIndices[src]];
+                            rgbBytes[dst + 1] = fClusterPixels.pixels[fIdentIndices[src + 1]];
+                            rgbBytes[dst + 2] = fClusterPixels.pixels[fIdentIndices[src + 2]];
                         }
                     }
                 }
@@ -2049,20 +2047,20 @@ namespace CClouds
                 {
                     pixels = this.fNonCompressedPixels.pixels.Length / 3;
                     rgbBytes = new byte[pixels * 4];
-                    for (a = 0; a < pixels; a++)
+                    for (i = 0; i < pixels; i++)
                     {
-                        W = 3 * a;
-                        j = this.fIdentIndices[W] / 3;
-                        p = 4 * a;
-                        if (!ps.particles[j].Visible && fNonCompressedPixels.pixels[W] == fCompressedPixels.pixels[fIdentIndices[W]] && fNonCompressedPixels.pixels[W + 1] == fCompressedPixels.pixels[fIdentIndices[W + 1]] && fNonCompressedPixels.pixels[W + 2] == fCompressedPixels.pixels[fIdentIndices[W + 2]])
+                        src = 3 * i;
+                        j = this.fIdentIndices[src] / 3;
+                        dst = 4 * i;
+                        if (!ps.particles[j].Visible && fNonCompressedPixels.pixels[src] == fCompressedPixels.pixels[fIdentIndices[src]] && fNonCompressedPixels.pixels[src + 1] == fCompressedPixels.pixels[fIdentIndices[src + 1]] && fNonCompressedPixels.pixels[src + 2] == fCompressedPixels.pixels[fIdentIndices[src + 2]])
                         {
-                            rgbBytes[p] = (rgbBytes[p + 1] = (rgbBytes[p + 2] = (byte) 0));
+                            rgbBytes[dst] = rgbBytes[dst + 1] = rgbBytes[dst + 2] = 0;
                         }
                         else
                         {
-                            rgbBytes[p] = fNonCompressedPixels.pixels[W];
-                            rgbBytes[p + 1] = fNonCompressedPixels.pixels[W + 1];
-                            rgbBytes[p + 2] = fNonCompressedPixels.pixels[W + 2];
+                            rgbBytes[dst] = fNonCompressedPixels.pixels[src];
+                            rgbBytes[dst + 1] = fNonCompressedPixels.pixels[src + 1];
+                            rgbBytes[dst + 2] = fNonCompressedPixels.pixels[src + 2];
                         }
                     }
                 }
@@ -2071,19 +2069,19 @@ namespace CClouds
             {
                 pixels = this.fNonCompressedPixels.pixels.Length / 3;
                 rgbBytes = new byte[pixels * 4];
-                for (o = 0; o < pixels; o++)
+                for (i = 0; i < pixels; i++)
                 {
-                    W = 3 * o;
-                    p = 4 * o;
-                    if (!ps.particles[o].Visible && ps.particles[o].R == fNonCompressedPixels.pixels[W + 2] && ps.particles[o].G == fNonCompressedPixels.pixels[W + 1] && ps.particles[o].B == fNonCompressedPixels.pixels[W])
+                    src = 3 * i;
+                    dst = 4 * i;
+                    if (!ps.particles[i].Visible && ps.particles[i].R == fNonCompressedPixels.pixels[src + 2] && ps.particles[i].G == fNonCompressedPixels.pixels[src + 1] && ps.particles[i].B == fNonCompressedPixels.pixels[src])
                     {
-                        rgbBytes[p] = (rgbBytes[p + 1] = (rgbBytes[p + 2] = (byte) 0));
+                        rgbBytes[dst] = rgbBytes[dst + 1] = rgbBytes[dst + 2] = 0;
                     }
                     else
                     {
-                        rgbBytes[p] = fClusterPixels.pixels[W];
-                        rgbBytes[p + 1] = fClusterPixels.pixels[W + 1];
-                        rgbBytes[p + 2] = fClusterPixels.pixels[W + 2];
+                        rgbBytes[dst] = fClusterPixels.pixels[src];
+                        rgbBytes[dst + 1] = fClusterPixels.pixels[src + 1];
+                        rgbBytes[dst + 2] = fClusterPixels.pixels[src + 2];
                     }
                 }
             }
@@ -2093,17 +2091,17 @@ namespace CClouds
                 rgbBytes = new byte[pixels * 4];
                 for (j = 0; j < pixels; j++)
                 {
-                    W = 3 * j;
-                    p = 4 * j;
-                    if (!ps.particles[j].Visible && ps.particles[j].R == fNonCompressedPixels.pixels[W + 2] && ps.particles[j].G == fNonCompressedPixels.pixels[W + 1] && ps.particles[j].B == fNonCompressedPixels.pixels[W])
+                    src = 3 * j;
+                    dst = 4 * j;
+                    if (!ps.particles[j].Visible && ps.particles[j].R == fNonCompressedPixels.pixels[src + 2] && ps.particles[j].G == fNonCompressedPixels.pixels[src + 1] && ps.particles[j].B == fNonCompressedPixels.pixels[src])
                     {
-                        rgbBytes[p] = (rgbBytes[p + 1] = (rgbBytes[p + 2] = (byte) 0));
+                        rgbBytes[dst] = rgbBytes[dst + 1] = rgbBytes[dst + 2] = 0;
                     }
                     else
                     {
-                        rgbBytes[p] = fNonCompressedPixels.pixels[W];
-                        rgbBytes[p + 1] = fNonCompressedPixels.pixels[W + 1];
-                        rgbBytes[p + 2] = fNonCompressedPixels.pixels[W + 2];
+                        rgbBytes[dst] = fNonCompressedPixels.pixels[src];
+                        rgbBytes[dst + 1] = fNonCompressedPixels.pixels[src + 1];
+                        rgbBytes[dst + 2] = fNonCompressedPixels.pixels[src + 2];
                     }
                 }
             }
@@ -3240,8 +3238,8 @@ namespace CClouds
             RenderEngine.ShowFBORight = false;
             Application.DoEvents();
 			this.clusterView = true;
-            Byte[]   tmpByteArray = default(Byte[]);
-            int[]    tmpIntArray  = default(int[]);
+            Byte[]   tmpByteArray = null;
+            int[]    tmpIntArray  = null;
 			if(Config.removeIdenticalColors)
 			{
 				this.fClusterPixels = this.fCompressedPixels.Clone() as ByteArraySet;

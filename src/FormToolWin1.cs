@@ -821,23 +821,23 @@ namespace CClouds
 
             Pen p = new Pen(Color.Black);
 
-            int realValue;
-            float fTemp = value;
-            if (fTemp < 0f)
+            int x;
+            float v = value;
+            if (v < 0f)
             {
-                fTemp = 0f;
+                v = 0f;
             }
 
-            if (fTemp > 1f)
+            if (v > 1f)
             {
-                fTemp = 1f;
+                v = 1f;
             }
 
 
 
-            for (realValue = 0; realValue < bmp.Width; realValue++)
+            for (x = 0; x < bmp.Width; x++)
             {
-                int colorVal = (int)((realValue * 255f / bmp.Width));
+                int colorVal = (int)((x * 255f / bmp.Width));
 
                 switch (col)
                 {
@@ -857,16 +857,16 @@ namespace CClouds
                         p.Color = Color.FromArgb(colorVal, colorVal, colorVal);
                         break;
                 }
-                gx.DrawLine(p, realValue, 0, realValue, bmp.Height);
+                gx.DrawLine(p, x, 0, x, bmp.Height);
             }
 
             SolidBrush sb = new SolidBrush(Color.White);
 
-            gx.FillRectangle(sb, new Rectangle((int)(fTemp * (bmp.Width - 5)), 0, 3, bmp.Height));
+            gx.FillRectangle(sb, new Rectangle((int)(v * (bmp.Width - 5)), 0, 3, bmp.Height));
 
             p.Color = Color.Black;
-            gx.DrawLine(p, (int)(fTemp * (bmp.Width - 5)) - 1, 0, (int)(fTemp * (bmp.Width - 5)) - 1, bmp.Height - 1);
-            gx.DrawLine(p, (int)(fTemp * (bmp.Width - 5)) + 3, 0, (int)(fTemp * (bmp.Width - 5)) + 3, bmp.Height - 1);
+            gx.DrawLine(p, (int)(v * (bmp.Width - 5)) - 1, 0, (int)(v * (bmp.Width - 5)) - 1, bmp.Height - 1);
+            gx.DrawLine(p, (int)(v * (bmp.Width - 5)) + 3, 0, (int)(v * (bmp.Width - 5)) + 3, bmp.Height - 1);
 
             sb.Dispose();
             p.Dispose();
@@ -874,7 +874,7 @@ namespace CClouds
             if (pb.Image != null) pb.Image.Dispose();
             pb.Image = bmp;
 
-            label.Text = (fTemp * 255d).ToString("0");
+            label.Text = (v * 255d).ToString("0");
 
         }
 

@@ -56,7 +56,7 @@ namespace CClouds
             try
             {
                 m_formCompare.Invoke(_delegateThrdInfo, new object[] {" Preparing Data..."});
-                long t1 = 0;
+                long maxCount = 0;
                 if (_pixels1 == null || _pixels1.Length == 0)
                 {
                     m_formCompare.Invoke(_delegateThrdAbort);
@@ -134,7 +134,7 @@ namespace CClouds
                     sumPixels = pixelsCount2;
                 }
 
-                t1 = 0;
+                maxCount = 0;
                 switch (Config.compareMode)
                 {
                     case 0:
@@ -150,9 +150,9 @@ namespace CClouds
                                 }
                                 PtColorArray.ConvertInt32ToRGB((int)entry.Key, ref cce.r, ref cce.g, ref cce.b);
                                 list.Add(cce);
-                                if (cce.count > t1)
+                                if (cce.count > maxCount)
                                 {
-                                    t1 = cce.count;
+                                    maxCount = cce.count;
                                 }
                             }
 
@@ -169,9 +169,9 @@ namespace CClouds
                                 }
                                 PtColorArray.ConvertInt32ToRGB((int)entry.Key, ref cce.r, ref cce.g, ref cce.b);
                                 list.Add(cce);
-                                if (cce.count > t1)
+                                if (cce.count > maxCount)
                                 {
-                                    t1 = cce.count;
+                                    maxCount = cce.count;
                                 }
                             }
 
@@ -186,9 +186,9 @@ namespace CClouds
                                 }
                                 PtColorArray.ConvertInt32ToRGB((int)entry.Key, ref cce.r, ref cce.g, ref cce.b);
                                 list.Add(cce);
-                                if (cce.count > t1)
+                                if (cce.count > maxCount)
                                 {
-                                    t1 = cce.count;
+                                    maxCount = cce.count;
                                 }
                             }
 
@@ -204,9 +204,9 @@ namespace CClouds
                             }
                             PtColorArray.ConvertInt32ToRGB((int)entry.Key, ref cce.r, ref cce.g, ref cce.b);
                             list.Add(cce);
-                            if (cce.count > t1)
+                            if (cce.count > maxCount)
                             {
-                                t1 = cce.count;
+                                maxCount = cce.count;
                             }
                         }
                         foreach (DictionaryEntry entry in cc2)
@@ -220,9 +220,9 @@ namespace CClouds
                                 }
                                 PtColorArray.ConvertInt32ToRGB((int)entry.Key, ref cce.r, ref cce.g, ref cce.b);
                                 list.Add(cce);
-                                if (cce.count > t1)
+                                if (cce.count > maxCount)
                                 {
-                                    t1 = cce.count;
+                                    maxCount = cce.count;
                                 }
                             }
 
@@ -239,9 +239,9 @@ namespace CClouds
                                 }
                                 PtColorArray.ConvertInt32ToRGB((int)entry.Key, ref cce.r, ref cce.g, ref cce.b);
                                 list.Add(cce);
-                                if (cce.count > t1)
+                                if (cce.count > maxCount)
                                 {
-                                    t1 = cce.count;
+                                    maxCount = cce.count;
                                 }
                             }
 
@@ -258,9 +258,9 @@ namespace CClouds
                                 }
                                 PtColorArray.ConvertInt32ToRGB((int)entry.Key, ref cce.r, ref cce.g, ref cce.b);
                                 list.Add(cce);
-                                if (cce.count > t1)
+                                if (cce.count > maxCount)
                                 {
-                                    t1 = cce.count;
+                                    maxCount = cce.count;
                                 }
                             }
 
@@ -305,7 +305,7 @@ namespace CClouds
                     m_formCompare.Invoke(_delegateThrdProgress, new object[] {list.Count + ii, 2 * list.Count});
                 }
 
-                m_formCompare.Invoke(_delegateThrdFinish, new object[] {list, t1});
+                m_formCompare.Invoke(_delegateThrdFinish, new object[] {list, maxCount});
             }
             catch (ThreadAbortException)
             {
@@ -338,7 +338,7 @@ namespace CClouds
         private void shell_sort(ref ArrayList list)
         {
             int n = list.Count - 1;
-            int h = (int)((n + 1) / 2);
+            int h = (n + 1) / 2;
             while (h > 0)
             {
                 for (int i = 0; i <= n - h; i++)
@@ -346,9 +346,9 @@ namespace CClouds
                     int j = i;
                     while (j >= 0 && ((CCEntry)list[j]).count < ((CCEntry)list[j + h]).count)
                     {
-                        CCEntry _item = (((CCEntry)list[j]).Clone() as CCEntry);
+                        CCEntry item = (((CCEntry)list[j]).Clone() as CCEntry);
                         list[j]     = (((CCEntry)list[j + h]).Clone() as CCEntry);
-                        list[j + h] = (_item.Clone() as CCEntry);
+                        list[j + h] = (item.Clone() as CCEntry);
                         if (j > h)
                         {
                             j -= h;
@@ -359,7 +359,7 @@ namespace CClouds
                         }
                     }
                 }
-                h = (int)(h / 2d);
+                h = h / 2;
             }
         }
 

@@ -227,7 +227,7 @@ namespace CClouds
             int n = list.Count - 1;
             int m, j;
 
-            for ( m = (int)( ( n + 1 ) / 2 ); m > 0; m = (int)( m / 2 ) )
+            for ( m = ( n + 1 ) / 2; m > 0; m = m / 2 )
             {
                 for ( j = 0; j <= n - m; j++ )
                 {

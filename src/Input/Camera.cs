@@ -96,7 +96,7 @@ namespace CClouds
 
         public static void resetPosition()
         {
-            positionCamera(DefPosition.x, DefPosition.y, DefPosition.z, -24.6f, 0f);
+            positionCamera(DefPosition.x, DefPosition.y, DefPosition.z, DefPitch, DefYaw);
         }
 
         public static void setRotationPoint(Vertex3f rotPoint)

@@ -26,7 +26,7 @@ namespace CClouds
             }
 
             string[] lines;
-            string[] ass;
+            string[] parts;
             int i;
 
             try
@@ -37,20 +37,20 @@ namespace CClouds
 
                 for (i = 0; i < lines.Length; i++)
                 {
-                    ass = lines[i].Trim().Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                    parts = lines[i].Trim().Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 
-                    if (ass.Length == 4)
+                    if (parts.Length == 4)
                     {
                         colorArray[i] = new ColorEntry();
 
-                        colorArray[i].Name = ass[0];
-                        colorArray[i].r = (byte)Convert.ToInt32(ass[1].Trim());
-                        colorArray[i].g = (byte)Convert.ToInt32(ass[2].Trim());
-                        colorArray[i].b = (byte)Convert.ToInt32(ass[3].Trim());
+                        colorArray[i].Name = parts[0];
+                        colorArray[i].r = (byte)Convert.ToInt32(parts[1].Trim());
+                        colorArray[i].g = (byte)Convert.ToInt32(parts[2].Trim());
+                        colorArray[i].b = (byte)Convert.ToInt32(parts[3].Trim());
                     }
                     else
                     {
-                        MessageBox.Show("Unsupported Color Entry found: [" + ass.Length.ToString() + "]");
+                        MessageBox.Show("Unsupported Color Entry found: [" + parts.Length.ToString() + "]");
                         colorArray = null;
                         return false;
                     }
@@ -83,7 +83,7 @@ namespace CClouds
             }
 
             string[] lines;
-            string[] ass;
+            string[] parts;
             ColorEntry entry;
 
             try
@@ -92,22 +92,22 @@ namespace CClouds
 
                 foreach (string line in lines)
                 {
-                    ass = line.Trim().Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
+                    parts = line.Trim().Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
 
-                    if (ass.Length == 4)
+                    if (parts.Length == 4)
                     {
                         entry = new ColorEntry();
 
-                        entry.Name = ass[0];
-                        entry.r = (byte)Convert.ToInt32(ass[1].Trim());
-                        entry.g = (byte)Convert.ToInt32(ass[2].Trim());
-                        entry.b = (byte)Convert.ToInt32(ass[3].Trim());
+                        entry.Name = parts[0];
+                        entry.r = (byte)Convert.ToInt32(parts[1].Trim());
+                        entry.g = (byte)Convert.ToInt32(parts[2].Trim());
+                        entry.b = (byte)Convert.ToInt32(parts[3].Trim());
 
                         colorArray.Add(entry);
                     }
                     else
                     {
-                        MessageBox.Show("Unsupported Color Entry found: [" + ass.Length.ToString() + "]");
+                        MessageBox.Show("Unsupported Color Entry found: [" + parts.Length.ToString() + "]");
                         colorArray.Clear();
                         return false;
                     }
