@@ -628,8 +628,7 @@ namespace CClouds
 
 
             float t_XMin, t_XMax, t_YMin, t_YMax, t_ZMin, t_ZMax;
-            ColorSpace space = Config.colorSpace;
-            switch (space)
+            switch (Config.colorSpace)
             {
                 case ColorSpace.RGB:
                     Gl.glColor3f(1f, 0f, 0f);
@@ -1696,8 +1695,7 @@ namespace CClouds
                 // start rendering the strings
 
                 string str = "";
-                EngineViewMode mode = Config.engineViewMode;
-                switch (mode)
+                switch (Config.engineViewMode)
                 {
                     case EngineViewMode.SingleViewMaster:
                         str = " [MASTER]";
@@ -1739,8 +1737,7 @@ namespace CClouds
                     _currentFont.Print2d(fScreenWidth - 200, 10, 0.8f, "FPS: " + fFps.ToString("0.0") + str, 0);
                 }
                 string colorspaceName = "";
-                ColorSpace space = Config.colorSpace;
-                switch (space)
+                switch (Config.colorSpace)
                 {
                     case ColorSpace.RGB:
                         colorspaceName = "RGB";
@@ -1780,8 +1777,7 @@ namespace CClouds
                 }
 
                 string renderModeName = "";
-                RenderMode mode2 = Config.renderMode;
-                switch (mode2)
+                switch (Config.renderMode)
                 {
                     case RenderMode.DL:
                         renderModeName = "DisplayList (Single)";
@@ -1805,8 +1801,7 @@ namespace CClouds
                 }
 
                 string drawPointModeName = "";
-                ParticleDrawMode mode3 = Config.particleDrawMode;
-                switch (mode3)
+                switch (Config.particleDrawMode)
                 {
                     case ParticleDrawMode.POINT:
                         drawPointModeName = "Points";
