@@ -1279,8 +1279,8 @@ namespace CClouds
 			height	= bounds.Height - statusStrip1.Height - menuStrip1.Height;
 			offsetX = 0;
 			width	= bounds.Width;
-			int o = statusStrip1.Height + menuStrip1.Height;
-			RenderEngine.resize(offsetX, offsetY, width, height,o);
+			int menuHeight = statusStrip1.Height + menuStrip1.Height;
+			RenderEngine.resize(offsetX, offsetY, width, height,menuHeight);
 			RenderEngine.render();
 		}
 
